@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace XPN
 {
-	using XPN.Security;
+	using global::XPN.Security;
 
 	/// <summary>
 	/// エンジン

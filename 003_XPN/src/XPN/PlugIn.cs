@@ -2,7 +2,7 @@ using System;
 
 namespace XPN
 {
-	using XPN.Security;
+	using global::XPN.Security;
 
 	/// <summary>
 	/// イベント横取りのプラグイン機構

@@ -15,7 +15,7 @@ namespace XPN
 		{
 			switch (type)
 			{
-			case SessionType.SERVER_CLIENT:
+			case SessionType.ServerClient:
 				return new HostPeerSessionProvider( singletonInstance );
 			default:
 				return null;

@@ -4,7 +4,7 @@ namespace XPN
     {
         internal static ITransportProvider CreateTransportProvider(TransportType type, Common.SingletonManager singletonInstance)
         {
-            if (type == TransportType.TRANSPORT_TYPE_TCP) {
+            if (type == TransportType.XTCP) {
                 return new TcpTransportProvider(singletonInstance);
             }
             return null;

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Collections.Generic;
 
 using XPN;
-using XPN.PlugIn;
+using static XPN.PlugIn;
 
 namespace XRPC
 {

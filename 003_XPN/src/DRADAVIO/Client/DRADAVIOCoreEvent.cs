@@ -1,9 +1,7 @@
 using System;
 using XPN;
-using XPN.AC;
-using XPN.Util;
 using XRPC;
-using XPN.PlugIn;
+using static XPN.PlugIn;
 using Common;
 
 namespace DRADAVIO.Client

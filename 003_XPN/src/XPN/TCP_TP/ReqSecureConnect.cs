@@ -8,6 +8,7 @@ namespace XPN.TCP_TP
 	using System.IO;
 	
 	using XDR;
+	using Translator = XDR.Translator;
 	
 	internal sealed class ReqSecureConnect : IMessage
 	{
