@@ -171,7 +171,10 @@ namespace TestTool.Exporter
                 typeof(Dictionary<string, EscapeHashTable>), typeof(KeyValuePair<string, EscapeHashTable>), typeof(KeyValuePair<string, EscapeHashTable>[]),
                 typeof(Dictionary<string, EscapeHashIndex>), typeof(KeyValuePair<string, EscapeHashIndex>), typeof(KeyValuePair<string, EscapeHashIndex>[]),
                 typeof(EscapeHashTable), typeof(EscapeHashIndex), typeof(List<string>), typeof(string[]),
-                EqualityComparer<string>.Default.GetType()
+                EqualityComparer<string>.Default.GetType(),
+                // The comparer a string-keyed Dictionary stores, which on .NET Core differs from
+                // the type of EqualityComparer<string>.Default.
+                Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[[System.String]]")
             };
 
             public override Type BindToType(string assemblyName, string typeName)
