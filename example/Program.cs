@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using TestTool.Exporter;
+using UnityEngine;
 
 namespace Example
 {
@@ -10,9 +11,12 @@ namespace Example
 		{
 			switch (args.Length > 0 ? args[0] : "") {
 				case "index": if (args.Length == 4) return Index(args[1], args[2], args[3]); break;
+				case "download": if (args.Length == 2 || args.Length == 3) return Download(args[1], args.Length == 3 ? args[2] : null); break;
 			}
 			Console.Error.WriteLine("usage:\n"
-				+ "  index <index file> <table> <key>");
+				+ "  index <index file> <table> <key>\n"
+				+ "  download <url>                      a simple download\n"
+				+ "  download <folder url> <list name>   an update download of a list bundle");
 			return 2;
 		}
 
@@ -37,6 +41,37 @@ namespace Example
 				Console.WriteLine("  extra " + i + ": " + index.GetExtra(i));
 			}
 			return 0;
+		}
+
+		// Runs a simple download of url, or an update download of the list bundle list in folder,
+		// pumping UpdateDownload() until the completer has run.
+		static int Download(string url, string list)
+		{
+			var wrap = new UDownloadWrap();
+			bool done = false;
+			Action<WWW> completer = www => {
+				done = true;
+				Console.WriteLine("completer: " + (www == null ? "null" : www.url + (www.error == null ? "" : " error " + www.error)));
+			};
+			if (list == null) {
+				wrap.Download(url, completer);
+			} else {
+				wrap.DownloadUpdate(url, list, completer, (asset, got) => {
+					string what = got == null ? "null" : got is WWW ? "WWW " + ((WWW)got).url : "cache " + got;
+					Console.WriteLine("loader: " + asset + " <- " + what);
+					Console.WriteLine("  progress " + wrap.downloadProgress + ", remains " + wrap.downloadRemains + ", fails " + wrap.downloadFails + ", LastError \"" + wrap.LastError + "\"");
+				});
+			}
+			for (int pumps = 0; !done && pumps < 100000; ++pumps) {
+				if (!wrap.UpdateDownload() && !done && UDownload._queue.Count == 0) {
+					break;
+				}
+			}
+			Console.WriteLine("LastError \"" + wrap.LastError + "\"");
+			if (list != null) {
+				Console.WriteLine("cache folder " + Application.temporaryCachePath + UDownloadWrap.UpdatesDirectory);
+			}
+			return done && wrap.LastError == "" ? 0 : 1;
 		}
 	}
 }

@@ -471,6 +471,9 @@ public class UDownload
 				node.Loader(item._path, job);
 				if (_jobs[job]._retries <= 0)
 				{
+					// The failed item joins the failures kept at the front, so it no longer counts
+					// among the node's items in progress.
+					node._items--;
 					list._downloadFails++;
 				}
 			}

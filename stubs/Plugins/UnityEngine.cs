@@ -65,13 +65,18 @@ namespace UnityEngine
 					object element = RuntimeHelpers.GetUninitializedObject(elementType);
 					int i = 1;
 					foreach (FieldInfo f in elementType.GetFields()) {
-						if (!f.IsNotSerialized && i < line.Length) {
+						if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && i < line.Length) {
 							f.SetValue(element, Parse(f.FieldType, line[i++]));
 						}
 					}
 					list.Add(element);
 				} else {
 					field.SetValue(component, Parse(field.FieldType, line[1]));
+				}
+			}
+			foreach (FieldInfo field in typeof(T).GetFields()) {
+				if (field.GetValue(component) == null && field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>)) {
+					field.SetValue(component, Activator.CreateInstance(field.FieldType));
 				}
 			}
 			return (T)component;
