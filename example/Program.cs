@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Threading;
+using DRADAVIO.Client;
 using TestTool.Exporter;
 using UnityEngine;
 
@@ -12,11 +14,13 @@ namespace Example
 			switch (args.Length > 0 ? args[0] : "") {
 				case "index": if (args.Length == 4) return Index(args[1], args[2], args[3]); break;
 				case "download": if (args.Length == 2 || args.Length == 3) return Download(args[1], args.Length == 3 ? args[2] : null); break;
+				case "lobbylist": if (args.Length == 5) return LobbyList(args[1], uint.Parse(args[2]), uint.Parse(args[3]), long.Parse(args[4])); break;
 			}
 			Console.Error.WriteLine("usage:\n"
 				+ "  index <index file> <table> <key>\n"
 				+ "  download <url>                      a simple download\n"
-				+ "  download <folder url> <list name>   an update download of a list bundle");
+				+ "  download <folder url> <list name>   an update download of a list bundle\n"
+				+ "  lobbylist <cds address> <cds port> <lobby type> <game number>");
 			return 2;
 		}
 
@@ -72,6 +76,37 @@ namespace Example
 				Console.WriteLine("cache folder " + Application.temporaryCachePath + UDownloadWrap.UpdatesDirectory);
 			}
 			return done && wrap.LastError == "" ? 0 : 1;
+		}
+
+		// Polls the client and dispatches what it hands out until done() or ten seconds have passed.
+		static void Pump(IObvoLin client, Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end) {
+				EventMsg ev = client.PollEventMsg();
+				if (ev != null) {
+					client.DispatchMsg(ev);
+				} else {
+					Thread.Sleep(10);
+				}
+			}
+		}
+
+		// Asks the directory server for the lobbies of a lobby type and game number.
+		static int LobbyList(string address, uint port, uint lobbyType, long gameNo)
+		{
+			IObvoLin client = new ObvoLin();
+			client.Init();
+			var printer = new Printer("client");
+			client.GetLobbyManager().SetCallback(printer);
+			int errorCode = client.GetLobbyManager().Req_GetLobbyInfoList_Timeout(address, port, lobbyType, gameNo, 5000, null);
+			if (errorCode != 0) {
+				Console.WriteLine("Req_GetLobbyInfoList_Timeout error " + errorCode);
+				return 1;
+			}
+			Pump(client, () => printer.answered);
+			client.Release();
+			return printer.answered ? 0 : 1;
 		}
 	}
 }
