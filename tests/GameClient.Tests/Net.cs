@@ -34,7 +34,7 @@ namespace GameClient.Tests
 	/// <summary>
 	/// Records every lobby manager answer as a line, with the thread it ran on.
 	/// </summary>
-	class LobbyManagerRecorder : ILobbyManagerCallback
+	public class LobbyManagerRecorder : ILobbyManagerCallback
 	{
 		public readonly List<string> answers = new List<string>();
 		public readonly List<int> threads = new List<int>();
@@ -71,5 +71,57 @@ namespace GameClient.Tests
 			this.restoreRoomTicketList = restoreRoomTicketList;
 			Add("RestoreLobby " + errorCode + " " + context);
 		}
+	}
+}
+
+namespace GameClient.Tests
+{
+	/// <summary>
+	/// Records every lobby callback as a line.
+	/// </summary>
+	public class LobbyRecorder : ILobbyCallback
+	{
+		public readonly ILobby lobby;
+		public readonly List<string> events = new List<string>();
+
+		public LobbyRecorder(ILobby lobby)
+		{
+			this.lobby = lobby;
+		}
+
+		static string Text(byte[] payload, int payloadSize) { return payload == null ? "" : System.Text.Encoding.UTF8.GetString(payload, 0, payloadSize); }
+
+		public void OnReceiveFromLobby(ILobby lobby, byte[] payload, int payloadSize) { events.Add("FromLobby " + Text(payload, payloadSize)); }
+		public void OnReceiveFromUser(ILobby lobby, ILobbyUser sender, byte[] payload, int payloadSize) { events.Add("FromUser " + sender.GetUserNo() + " " + Text(payload, payloadSize)); }
+		public void OnInvite(ILobby lobby, ILobbyUser invitor, IRoomInfo roomInfo, string roomPassword, byte[] payload, int payloadSize) { events.Add("Invite " + invitor.GetUserNo() + " " + roomInfo.GetRoomNo() + " " + roomPassword + " " + Text(payload, payloadSize)); }
+		public void OnInviteFromOtherLobby(ILobby lobby, ILobbyUser invitor, uint lobbyId, uint lobbyType, long gameNo, long channelGroupId, IRoomInfo roomInfo, string roomPassword, byte[] payload, int payloadSize) { events.Add("InviteFromOtherLobby " + invitor.GetUserNo() + " " + lobbyId + " " + roomInfo.GetRoomNo() + " " + Text(payload, payloadSize)); }
+		public void Ans_LeaveLobby(ILobby lobby, int errorCode, byte[] payload, int payloadSize, object context) { events.Add("LeaveLobby " + errorCode + " " + Text(payload, payloadSize)); }
+		public void Ans_GetTotalRoomInfoCount(ILobby lobby, int errorCode, int roomCount, object context) { events.Add("TotalRoomInfoCount"); }
+		public IRoomInfoList roomInfoList;
+		public void Ans_RealtimeRoomInfoList(ILobby lobby, int errorCode, IRoomInfoList roomInfoList, byte[] payload, int payloadSize, object context) { this.roomInfoList = roomInfoList; events.Add("RealtimeRoomInfoList " + errorCode + " " + context); }
+		public void Ans_GetRoomInfoList(ILobby lobby, int errorCode, IRoomInfoList roomInfoList, byte[] payload, int payloadSize, object context) { this.roomInfoList = roomInfoList; events.Add("GetRoomInfoList " + errorCode + " " + context); }
+		public void Ans_GetTotalLobbyUserCount(ILobby lobby, int errorCode, uint userCount, byte[] payload, int payloadSize, object context) { events.Add("TotalLobbyUserCount"); }
+		public ILobbyUserList lobbyUserList;
+		public void Ans_GetLobbyUserList(ILobby lobby, int errorCode, ILobbyUserList lobbyUserList, byte[] payload, int payloadSize, object context) { this.lobbyUserList = lobbyUserList; events.Add("GetLobbyUserList " + errorCode + " " + context); }
+		public void Ans_GetRealtimeLobbyUserList(ILobby lobby, int errorCode, ILobbyUserList lobbyUserList, byte[] payload, int payloadSize, object context) { this.lobbyUserList = lobbyUserList; events.Add("RealtimeLobbyUserList " + errorCode + " " + context); }
+		public ICreateRoomTicket createRoomTicket;
+		public IJoinRoomTicket joinRoomTicket;
+		public void Ans_GetTicketToCreateRoom(ILobby lobby, int errorCode, ICreateRoomTicket createRoomTicket, byte[] payload, int payloadSize, object context) { this.createRoomTicket = createRoomTicket; events.Add("TicketToCreateRoom " + errorCode + " " + Text(payload, payloadSize)); }
+		public void Ans_GetTicketToJoinRoom(ILobby lobby, int errorCode, IJoinRoomTicket joinRoomTicket, byte[] payload, int payloadSize, object context) { this.joinRoomTicket = joinRoomTicket; events.Add("TicketToJoinRoom " + errorCode + " " + Text(payload, payloadSize)); }
+		public void Ans_GetTicketToJoinRoomAuto(ILobby lobby, int errorCode, IJoinRoomTicket joinRoomTicket, bool matchMaking, byte[] payload, int payloadSize, object context) { this.joinRoomTicket = joinRoomTicket; events.Add("TicketToJoinRoomAuto " + errorCode + " " + matchMaking); }
+		public void Ans_CreateRoom(ILobby lobby, int errorCode, IJoinRoomTicket joinRoomTicket, byte[] payload, int payloadSize, object context) { this.joinRoomTicket = joinRoomTicket; events.Add("CreateRoom " + errorCode + " " + context); }
+		public IRoom room;
+		public IRoomUserList userlist;
+		public void Ans_JoinRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) { this.room = room; this.userlist = userlist; events.Add("JoinRoom " + errorCode + " " + context); }
+		public void Ans_RestoreRoom(ILobby lobby, int errorCode, IRoom room, IRoomUserList userlist, byte[] payload, int payloadSize, object context) { this.room = room; this.userlist = userlist; events.Add("RestoreRoom " + errorCode + " " + context); }
+		public void OnDisconnected(ILobby lobby) { events.Add("Disconnected"); }
+		public void OnKicked(ILobby lobby, int reason, byte[] payload, int payloadSize) { events.Add("Kicked " + reason); }
+		public void OnNotice(ILobby lobby, string noticeMsg) { events.Add("Notice " + noticeMsg); }
+		public void OnAddRoomInfo(ILobby lobby, int errorCode, uint listId, uint position, IRoomInfo roomInfo, byte[] payload, int payloadSize) { events.Add("AddRoomInfo " + listId + " " + position + " " + roomInfo.GetRoomNo()); }
+		public void OnUpdateRoomInfo(ILobby lobby, int errorCode, uint listId, uint position, IRoomInfo roomInfo, byte[] payload, int payloadSize) { events.Add("UpdateRoomInfo " + listId + " " + position + " " + roomInfo.GetRoomNo()); }
+		public void OnRemoveRoomInfo(ILobby lobby, int errorCode, uint listId, IRoomInfo roomInfo, byte[] payload, int payloadSize) { events.Add("RemoveRoomInfo " + listId + " " + roomInfo.GetRoomNo()); }
+		public void OnAddLobbyUser(ILobby lobby, int errorCode, uint listId, uint position, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { events.Add("AddLobbyUser " + listId + " " + position + " " + lobbyUser.GetUserNo()); }
+		public void OnUpdateLobbyUser(ILobby lobby, int errorCode, uint listId, uint position, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { events.Add("UpdateLobbyUser " + listId + " " + position + " " + lobbyUser.GetUserNo()); }
+		public void OnRemoveLobbyUser(ILobby lobby, int errorCode, uint listId, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { events.Add("RemoveLobbyUser " + listId + " " + lobbyUser.GetUserNo()); }
 	}
 }

@@ -301,5 +301,1710 @@ namespace DRADAVIO.Client
 
 			}
 		}
+	
+		/// <summary>
+		/// Heartbeat of a lobby or a room; it carries nothing.
+		/// </summary>
+		sealed class ReqArg_XL_Alive_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 10281185;
+
+			private bool bSubMessageFlag = false;
+
+			public ReqArg_XL_Alive_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_Alive_1.Load() - Invalid message identifier");
+				}
+
+			}
+		}
+		/// <summary>
+		/// Join or restore of a lobby by ticket (XL_JoinLobbyTicket, XL_RestoreLobbyTicket).
+		/// </summary>
+		sealed class ReqArg_XL_JoinLobbyTicket_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 118531265;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 lobbyId;
+			public UInt64 usn;
+			public List<Byte> ticket = new List<Byte>();
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_JoinLobbyTicket_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(lobbyId);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += 4;
+
+				foreach(var elem in ticket)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, lobbyId);
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(ticket.Count));
+
+				foreach (var elem in ticket)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_JoinLobbyTicket_1.Load() - Invalid message identifier");
+				}
+
+				lobbyId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				ticket.Clear();
+				Int32 ticketLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < ticketLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					ticket.Add(newElem);
+				}
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Answer to a join or restore: my lobby user, the lobby name and payload, and on a restore
+		/// the rooms that can be restored, as parallel lists.
+		/// </summary>
+		sealed class AnsArg_XL_JoinLobbyTicket_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 152081425;
+
+			private bool bSubMessageFlag = false;
+			public Int32 errCode;
+			public UInt64 usn;
+			public String userId;
+			public String nick;
+			public Byte age;
+			public Byte gender;
+			public String avatarId;
+			public String lobbyName;
+			public List<Byte> contentData = new List<Byte>();
+			public List<UInt32> roomIdList = new List<UInt32>();
+			public List<String> xpnAddrList = new List<String>();
+			public List<Byte> sessionTypeList = new List<Byte>();
+
+			public AnsArg_XL_JoinLobbyTicket_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(errCode);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(userId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(nick, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetByteLength(age);
+
+				nLength += XDR.Translator.Serializer.GetByteLength(gender);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(avatarId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(lobbyName, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in roomIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in xpnAddrList)
+				{
+					nLength += XDR.Translator.Serializer.GetStringLength(elem, "utf-8");
+				}
+
+				nLength += 4;
+
+				foreach(var elem in sessionTypeList)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveInt(stream, errCode);
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, userId, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, nick, "utf-8");
+
+				XDR.Translator.Serializer.SaveByte(stream, age);
+
+				XDR.Translator.Serializer.SaveByte(stream, gender);
+
+				XDR.Translator.Serializer.SaveString(stream, avatarId, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, lobbyName, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(roomIdList.Count));
+
+				foreach (var elem in roomIdList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(xpnAddrList.Count));
+
+				foreach (var elem in xpnAddrList)
+				{
+					XDR.Translator.Serializer.SaveString(stream, elem, "utf-8");
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(sessionTypeList.Count));
+
+				foreach (var elem in sessionTypeList)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("AnsArg_XL_JoinLobbyTicket_1.Load() - Invalid message identifier");
+				}
+
+				errCode = XDR.Translator.Serializer.LoadInt(stream);
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				userId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				nick = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				age = XDR.Translator.Serializer.LoadByte(stream);
+
+				gender = XDR.Translator.Serializer.LoadByte(stream);
+
+				avatarId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				lobbyName = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+				roomIdList.Clear();
+				Int32 roomIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < roomIdListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					roomIdList.Add(newElem);
+				}
+
+				xpnAddrList.Clear();
+				Int32 xpnAddrListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < xpnAddrListLen; ++i)
+				{
+					String newElem = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+					xpnAddrList.Add(newElem);
+				}
+
+				sessionTypeList.Clear();
+				Int32 sessionTypeListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < sessionTypeListLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					sessionTypeList.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// A payload alone: XL_SendToLobby, XL_LeaveLobby and the push XL_OnReceiveFromLobby.
+		/// </summary>
+		sealed class ReqArg_XL_SendToLobby_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 74453025;
+
+			private bool bSubMessageFlag = false;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_SendToLobby_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_SendToLobby_1.Load() - Invalid message identifier");
+				}
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// A payload for one lobby user (XL_SendToLobbyUser).
+		/// </summary>
+		sealed class ReqArg_XL_SendToLobbyUser_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 265140257;
+
+			private bool bSubMessageFlag = false;
+			public UInt64 usn;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_SendToLobbyUser_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_SendToLobbyUser_1.Load() - Invalid message identifier");
+				}
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// An invite of a lobby user, of this lobby or another, to a room (XL_InviteToOtherLobbyUser).
+		/// </summary>
+		sealed class ReqArg_XL_InviteToOtherLobbyUser_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 62514593;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 roomNo;
+			public UInt64 usn;
+			public UInt32 lobbyId;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_InviteToOtherLobbyUser_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(lobbyId);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveUInt(stream, lobbyId);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_InviteToOtherLobbyUser_1.Load() - Invalid message identifier");
+				}
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				lobbyId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// An error code and a payload: the answer to XL_LeaveLobby and the push XL_OnKicked.
+		/// </summary>
+		sealed class AnsArg_XL_LeaveLobby_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 268098001;
+
+			private bool bSubMessageFlag = false;
+			public Int32 errCode;
+			public List<Byte> contentData = new List<Byte>();
+
+			public AnsArg_XL_LeaveLobby_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(errCode);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveInt(stream, errCode);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("AnsArg_XL_LeaveLobby_1.Load() - Invalid message identifier");
+				}
+
+				errCode = XDR.Translator.Serializer.LoadInt(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// A page of a room or lobby user list with its sort and filters (XL_RealtimeRoomInfoList,
+		/// XL_GetRoomInfoList, XL_RealtimeLobbyUserList, XL_GetLobbyUserList). A one-time list has view id 0.
+		/// </summary>
+		sealed class ReqArg_XL_RealtimeRoomInfoList_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 212170625;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 viewId;
+			public UInt32 fromIndex;
+			public UInt32 count;
+			public UInt32 sortFlag;
+			public List<UInt32> filterList = new List<UInt32>();
+			public List<Byte> compareModeList = new List<Byte>();
+			public List<Int64> compareValueList = new List<Int64>();
+
+			public ReqArg_XL_RealtimeRoomInfoList_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(viewId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(fromIndex);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(count);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(sortFlag);
+
+				nLength += 4;
+
+				foreach(var elem in filterList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in compareModeList)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in compareValueList)
+				{
+					nLength += XDR.Translator.Serializer.GetLongLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, viewId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, fromIndex);
+
+				XDR.Translator.Serializer.SaveUInt(stream, count);
+
+				XDR.Translator.Serializer.SaveUInt(stream, sortFlag);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(filterList.Count));
+
+				foreach (var elem in filterList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(compareModeList.Count));
+
+				foreach (var elem in compareModeList)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(compareValueList.Count));
+
+				foreach (var elem in compareValueList)
+				{
+					XDR.Translator.Serializer.SaveLong(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_RealtimeRoomInfoList_1.Load() - Invalid message identifier");
+				}
+
+				viewId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				fromIndex = XDR.Translator.Serializer.LoadUInt(stream);
+
+				count = XDR.Translator.Serializer.LoadUInt(stream);
+
+				sortFlag = XDR.Translator.Serializer.LoadUInt(stream);
+
+				filterList.Clear();
+				Int32 filterListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < filterListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					filterList.Add(newElem);
+				}
+
+				compareModeList.Clear();
+				Int32 compareModeListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < compareModeListLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					compareModeList.Add(newElem);
+				}
+
+				compareValueList.Clear();
+				Int32 compareValueListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < compareValueListLen; ++i)
+				{
+					Int64 newElem = XDR.Translator.Serializer.LoadLong(stream);
+					compareValueList.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Ends a realtime list (XL_ReleaseRoomInfoList, XL_ReleaseLobbyUserList).
+		/// </summary>
+		sealed class ReqArg_XL_ReleaseRoomInfoList_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 255596705;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 viewId;
+
+			public ReqArg_XL_ReleaseRoomInfoList_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(viewId);
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, viewId);
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_ReleaseRoomInfoList_1.Load() - Invalid message identifier");
+				}
+
+				viewId = XDR.Translator.Serializer.LoadUInt(stream);
+
+			}
+		}
+		/// <summary>
+		/// Room list page. The lists are parallel per room.
+		/// </summary>
+		sealed class AnsArg_XL_GetRoomInfoList_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 31726625;
+
+			private bool bSubMessageFlag = false;
+			public Int32 errCode;
+			public UInt32 roomViewId;
+			public UInt32 fromIndex;
+			public List<UInt32> roomIdList = new List<UInt32>();
+			public List<UInt32> roomNoList = new List<UInt32>();
+			public List<String> titleList = new List<String>();
+			public List<Boolean> hasPasswordList = new List<Boolean>();
+			public List<UInt32> curUsersList = new List<UInt32>();
+			public List<UInt32> curMalesList = new List<UInt32>();
+			public List<UInt32> curFemalesList = new List<UInt32>();
+			public List<UInt32> maxUsersList = new List<UInt32>();
+			public List<UInt32> roomStateList = new List<UInt32>();
+			public List<UInt32> gameStateList = new List<UInt32>();
+			public List<Int32> creationTimeList = new List<Int32>();
+			public List<Byte> contentData = new List<Byte>();
+
+			public AnsArg_XL_GetRoomInfoList_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(errCode);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomViewId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(fromIndex);
+
+				nLength += 4;
+
+				foreach(var elem in roomIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in roomNoList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in titleList)
+				{
+					nLength += XDR.Translator.Serializer.GetStringLength(elem, "utf-8");
+				}
+
+				nLength += 4;
+
+				foreach(var elem in hasPasswordList)
+				{
+					nLength += XDR.Translator.Serializer.GetBooleanLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in curUsersList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in curMalesList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in curFemalesList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in maxUsersList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in roomStateList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in gameStateList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in creationTimeList)
+				{
+					nLength += XDR.Translator.Serializer.GetIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveInt(stream, errCode);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomViewId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, fromIndex);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(roomIdList.Count));
+
+				foreach (var elem in roomIdList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(roomNoList.Count));
+
+				foreach (var elem in roomNoList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(titleList.Count));
+
+				foreach (var elem in titleList)
+				{
+					XDR.Translator.Serializer.SaveString(stream, elem, "utf-8");
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(hasPasswordList.Count));
+
+				foreach (var elem in hasPasswordList)
+				{
+					XDR.Translator.Serializer.SaveBoolean(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(curUsersList.Count));
+
+				foreach (var elem in curUsersList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(curMalesList.Count));
+
+				foreach (var elem in curMalesList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(curFemalesList.Count));
+
+				foreach (var elem in curFemalesList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(maxUsersList.Count));
+
+				foreach (var elem in maxUsersList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(roomStateList.Count));
+
+				foreach (var elem in roomStateList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(gameStateList.Count));
+
+				foreach (var elem in gameStateList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(creationTimeList.Count));
+
+				foreach (var elem in creationTimeList)
+				{
+					XDR.Translator.Serializer.SaveInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("AnsArg_XL_GetRoomInfoList_1.Load() - Invalid message identifier");
+				}
+
+				errCode = XDR.Translator.Serializer.LoadInt(stream);
+
+				roomViewId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				fromIndex = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomIdList.Clear();
+				Int32 roomIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < roomIdListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					roomIdList.Add(newElem);
+				}
+
+				roomNoList.Clear();
+				Int32 roomNoListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < roomNoListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					roomNoList.Add(newElem);
+				}
+
+				titleList.Clear();
+				Int32 titleListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < titleListLen; ++i)
+				{
+					String newElem = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+					titleList.Add(newElem);
+				}
+
+				hasPasswordList.Clear();
+				Int32 hasPasswordListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < hasPasswordListLen; ++i)
+				{
+					Boolean newElem = XDR.Translator.Serializer.LoadBoolean(stream);
+					hasPasswordList.Add(newElem);
+				}
+
+				curUsersList.Clear();
+				Int32 curUsersListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < curUsersListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					curUsersList.Add(newElem);
+				}
+
+				curMalesList.Clear();
+				Int32 curMalesListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < curMalesListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					curMalesList.Add(newElem);
+				}
+
+				curFemalesList.Clear();
+				Int32 curFemalesListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < curFemalesListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					curFemalesList.Add(newElem);
+				}
+
+				maxUsersList.Clear();
+				Int32 maxUsersListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < maxUsersListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					maxUsersList.Add(newElem);
+				}
+
+				roomStateList.Clear();
+				Int32 roomStateListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < roomStateListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					roomStateList.Add(newElem);
+				}
+
+				gameStateList.Clear();
+				Int32 gameStateListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < gameStateListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					gameStateList.Add(newElem);
+				}
+
+				creationTimeList.Clear();
+				Int32 creationTimeListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < creationTimeListLen; ++i)
+				{
+					Int32 newElem = XDR.Translator.Serializer.LoadInt(stream);
+					creationTimeList.Add(newElem);
+				}
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// One lobby user and a payload: the pushes XL_OnReceiveFromUser and XL_OnAddLobbyUser,
+		/// XL_OnUpdateLobbyUser, XL_OnRemoveLobbyUser of a realtime list.
+		/// </summary>
+		sealed class ReqArg_XL_OnLobbyUser_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 5671793;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 viewId;
+			public UInt32 position;
+			public UInt64 usn;
+			public String userId;
+			public String nick;
+			public Byte age;
+			public Byte gender;
+			public String avatarId;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_OnLobbyUser_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(viewId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(position);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(userId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(nick, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetByteLength(age);
+
+				nLength += XDR.Translator.Serializer.GetByteLength(gender);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(avatarId, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, viewId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, position);
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, userId, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, nick, "utf-8");
+
+				XDR.Translator.Serializer.SaveByte(stream, age);
+
+				XDR.Translator.Serializer.SaveByte(stream, gender);
+
+				XDR.Translator.Serializer.SaveString(stream, avatarId, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_OnLobbyUser_1.Load() - Invalid message identifier");
+				}
+
+				viewId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				position = XDR.Translator.Serializer.LoadUInt(stream);
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				userId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				nick = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				age = XDR.Translator.Serializer.LoadByte(stream);
+
+				gender = XDR.Translator.Serializer.LoadByte(stream);
+
+				avatarId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// One room of a realtime list: the pushes XL_OnAddRoomInfo, XL_OnUpdateRoomInfo, XL_OnRemoveRoomInfo.
+		/// </summary>
+		sealed class ReqArg_XL_OnRoomInfo_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 221094449;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 viewId;
+			public UInt32 position;
+			public UInt32 roomId;
+			public UInt32 roomNo;
+			public String title;
+			public Boolean hasPassword;
+			public UInt32 curUsers;
+			public UInt32 curMales;
+			public UInt32 curFemales;
+			public UInt32 maxUsers;
+			public UInt32 roomState;
+			public UInt32 gameState;
+			public Int32 creationTime;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_OnRoomInfo_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(viewId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(position);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(title, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetBooleanLength(hasPassword);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curMales);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curFemales);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(maxUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomState);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(gameState);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(creationTime);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, viewId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, position);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				XDR.Translator.Serializer.SaveString(stream, title, "utf-8");
+
+				XDR.Translator.Serializer.SaveBoolean(stream, hasPassword);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curMales);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curFemales);
+
+				XDR.Translator.Serializer.SaveUInt(stream, maxUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomState);
+
+				XDR.Translator.Serializer.SaveUInt(stream, gameState);
+
+				XDR.Translator.Serializer.SaveInt(stream, creationTime);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_OnRoomInfo_1.Load() - Invalid message identifier");
+				}
+
+				viewId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				position = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				title = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				hasPassword = XDR.Translator.Serializer.LoadBoolean(stream);
+
+				curUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				curMales = XDR.Translator.Serializer.LoadUInt(stream);
+
+				curFemales = XDR.Translator.Serializer.LoadUInt(stream);
+
+				maxUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				gameState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				creationTime = XDR.Translator.Serializer.LoadInt(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Push XL_OnInvite: the invitor, the invitor's lobby and the room with its password.
+		/// </summary>
+		sealed class ReqArg_XL_OnInvite_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 78398305;
+
+			private bool bSubMessageFlag = false;
+			public UInt64 usn;
+			public String userId;
+			public String nick;
+			public Byte age;
+			public Byte gender;
+			public String avatarId;
+			public UInt32 lobbyId;
+			public UInt32 lobbyType;
+			public Int64 gameNo;
+			public Int64 channelGroupId;
+			public UInt32 roomId;
+			public UInt32 roomNo;
+			public String title;
+			public Boolean hasPassword;
+			public UInt32 curUsers;
+			public UInt32 curMales;
+			public UInt32 curFemales;
+			public UInt32 maxUsers;
+			public UInt32 roomState;
+			public UInt32 gameState;
+			public Int32 creationTime;
+			public String roomPassword;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_OnInvite_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(userId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(nick, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetByteLength(age);
+
+				nLength += XDR.Translator.Serializer.GetByteLength(gender);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(avatarId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(lobbyId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(lobbyType);
+
+				nLength += XDR.Translator.Serializer.GetLongLength(gameNo);
+
+				nLength += XDR.Translator.Serializer.GetLongLength(channelGroupId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(title, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetBooleanLength(hasPassword);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curMales);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(curFemales);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(maxUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomState);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(gameState);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(creationTime);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(roomPassword, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, userId, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, nick, "utf-8");
+
+				XDR.Translator.Serializer.SaveByte(stream, age);
+
+				XDR.Translator.Serializer.SaveByte(stream, gender);
+
+				XDR.Translator.Serializer.SaveString(stream, avatarId, "utf-8");
+
+				XDR.Translator.Serializer.SaveUInt(stream, lobbyId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, lobbyType);
+
+				XDR.Translator.Serializer.SaveLong(stream, gameNo);
+
+				XDR.Translator.Serializer.SaveLong(stream, channelGroupId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				XDR.Translator.Serializer.SaveString(stream, title, "utf-8");
+
+				XDR.Translator.Serializer.SaveBoolean(stream, hasPassword);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curMales);
+
+				XDR.Translator.Serializer.SaveUInt(stream, curFemales);
+
+				XDR.Translator.Serializer.SaveUInt(stream, maxUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomState);
+
+				XDR.Translator.Serializer.SaveUInt(stream, gameState);
+
+				XDR.Translator.Serializer.SaveInt(stream, creationTime);
+
+				XDR.Translator.Serializer.SaveString(stream, roomPassword, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_OnInvite_1.Load() - Invalid message identifier");
+				}
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				userId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				nick = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				age = XDR.Translator.Serializer.LoadByte(stream);
+
+				gender = XDR.Translator.Serializer.LoadByte(stream);
+
+				avatarId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				lobbyId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				lobbyType = XDR.Translator.Serializer.LoadUInt(stream);
+
+				gameNo = XDR.Translator.Serializer.LoadLong(stream);
+
+				channelGroupId = XDR.Translator.Serializer.LoadLong(stream);
+
+				roomId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				title = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				hasPassword = XDR.Translator.Serializer.LoadBoolean(stream);
+
+				curUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				curMales = XDR.Translator.Serializer.LoadUInt(stream);
+
+				curFemales = XDR.Translator.Serializer.LoadUInt(stream);
+
+				maxUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				gameState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				creationTime = XDR.Translator.Serializer.LoadInt(stream);
+
+				roomPassword = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Push XL_OnNotice of a lobby, and XR_OnNotice of a room.
+		/// </summary>
+		sealed class ReqArg_XL_OnNotice_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 133395633;
+
+			private bool bSubMessageFlag = false;
+			public String noticeMsg;
+
+			public ReqArg_XL_OnNotice_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(noticeMsg, "utf-8");
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveString(stream, noticeMsg, "utf-8");
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_OnNotice_1.Load() - Invalid message identifier");
+				}
+
+				noticeMsg = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+			}
+		}
 	}
 }
