@@ -148,7 +148,7 @@ namespace XPN {
 				
 				// 復号する
 				byte[]				rawBuffer = new byte[pLen];
-                csDecrypt.Read( rawBuffer, 0, pLen );
+                csDecrypt.ReadExactly( rawBuffer, 0, pLen );
 				csDecrypt.Close();
 				encryptedStream.Close();
 				return rawBuffer;
