@@ -36,6 +36,7 @@ namespace Servers
 			public ushort sendSeq;
 			public XPN.Security.CryptoManager crypto;
 			public LobbySession session;
+			public RoomRow room;
 		}
 
 		readonly TcpListener listener_;
@@ -52,6 +53,7 @@ namespace Servers
 		{
 			Address = address;
 			RegisterLobby();
+			RegisterRoom();
 			listener_ = new TcpListener(IPAddress.Parse(address), port);
 			listener_.Start();
 			new Thread(Accept) { IsBackground = true }.Start();
@@ -269,6 +271,10 @@ namespace Servers
 		{
 			if (conn.session != null) {
 				RemoveSession(conn.session);
+			}
+			if (conn.room != null) {
+				conn.room.members.First(m => m.conn == conn).conn = null;
+				NetworkStatus(conn.room);
 			}
 		}
 

@@ -125,3 +125,38 @@ namespace GameClient.Tests
 		public void OnRemoveLobbyUser(ILobby lobby, int errorCode, uint listId, ILobbyUser lobbyUser, byte[] payload, int payloadSize) { events.Add("RemoveLobbyUser " + listId + " " + lobbyUser.GetUserNo()); }
 	}
 }
+
+namespace GameClient.Tests
+{
+	/// <summary>
+	/// Records every room callback as a line.
+	/// </summary>
+	public class RoomRecorder : IRoomCallback
+	{
+		public readonly IRoom room;
+		public readonly List<string> events = new List<string>();
+		public IRestoreRoomTicket restoreRoomTicket;
+		public Dictionary<ulong, int> networkStatus;
+
+		public RoomRecorder(IRoom room)
+		{
+			this.room = room;
+		}
+
+		static string Text(byte[] payload, int payloadSize) { return payload == null ? "" : System.Text.Encoding.UTF8.GetString(payload, 0, payloadSize); }
+
+		public void OnReceiveFromRoom(IRoom room, byte[] payload, int payloadSize) { events.Add("FromRoom " + Text(payload, payloadSize)); }
+		public void OnReceiveFromUser(IRoom room, IRoomUser sender, byte[] payload, int payloadSize) { events.Add("FromUser " + sender.GetUserNo() + " " + Text(payload, payloadSize)); }
+		public void Ans_LeaveRoom(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) { events.Add("LeaveRoom " + errorCode + " " + Text(payload, payloadSize)); }
+		public void Ans_GetRoomUserList(IRoom room, int errorCode, IRoomUserList roomUserList, byte[] payload, int payloadSize, object context) { events.Add("GetRoomUserList"); }
+		public void Ans_SetRoomProperty(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) { events.Add("SetRoomProperty"); }
+		public void Ans_SetRoomPassword(IRoom room, int errorCode, byte[] payload, int payloadSize, object context) { events.Add("SetRoomPassword"); }
+		public void OnDisconnected(IRoom room, IRestoreRoomTicket restoreRoomTicket) { this.restoreRoomTicket = restoreRoomTicket; events.Add("Disconnected"); }
+		public void OnKicked(IRoom room, int reason, byte[] payload, int payloadSize) { events.Add("Kicked " + reason); }
+		public void OnJoinRoomUser(IRoom room, IRoomUser roomUser, byte[] payload, int payloadSize) { events.Add("JoinRoomUser " + roomUser.GetUserNo()); }
+		public void OnLeaveRoomUser(IRoom room, IRoomUser roomUser, byte[] payload, int payloadSize) { events.Add("LeaveRoomUser " + roomUser.GetUserNo()); }
+		public void OnUpdateRoomProperty(IRoom room) { events.Add("UpdateRoomProperty " + room.GetGameState()); }
+		public void OnNotice(IRoom room, string noticeMsg) { events.Add("Notice " + noticeMsg); }
+		public void OnNofifyNetworkStatus(IRoom room, Dictionary<ulong, int> networkStatusList) { networkStatus = networkStatusList; }
+	}
+}

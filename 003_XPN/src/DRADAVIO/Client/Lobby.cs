@@ -46,6 +46,7 @@ namespace DRADAVIO.Client
 		private byte[] inContentData_ = new byte[0];
 		private RestoreRoomTicketList restoreRoomTicketList_;
 		private RoomList myRoomList_ = new RoomList();
+		private RoomList preRoomList_ = new RoomList();
 		private Dictionary<uint, RoomInfoList> realtimeRoomInfoLists_ = new Dictionary<uint, RoomInfoList>();
 		private Dictionary<uint, LobbyUserList> realtimeLobbyUserLists_ = new Dictionary<uint, LobbyUserList>();
 		private int aliveInterval_ = ObvoLin.KEEP_ALIVE_INTERVAL;
@@ -128,6 +129,7 @@ namespace DRADAVIO.Client
 		public void RestoreMyRoomList(RoomList roomList)
 		{
 			for (int i = 0; i < roomList.GetCount(); ++i) {
+				roomList.GetRoom(i).SetLobby(this);
 				myRoomList_.InsertRoom(roomList.GetRoom(i));
 			}
 		}
@@ -155,7 +157,17 @@ namespace DRADAVIO.Client
 			myRoomList_.AllowToChangeSize();
 		}
 
-		public void OnRoomJoinedTimeout(Room room) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Reached when a create, join or restore times out: the pre-room is dropped and released.
+		/// </summary>
+		public void OnRoomJoinedTimeout(Room room)
+		{
+			if (room == null) {
+				return;
+			}
+			preRoomList_.RemoveRoom(room);
+			room.Release(ErrorCode.DRADAVIO_CE_REQUEST_TIMEOUT);
+		}
 
 		// connection
 
@@ -566,11 +578,196 @@ namespace DRADAVIO.Client
 
 		// rooms
 
-		public int Req_GetTicketToCreateRoom(byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
-		public int Req_GetTicketToJoinRoom(uint roomNo, byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
-		public int Req_GetTicketToJoinRoomAuto(IRoomInfoFilterList roomInfoFilterList, bool matchMaking, byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
-		public int Req_CreateRoom_Timeout(ICreateRoomTicket createRoomTicket, string roomTitle, uint maxUsers, string roomPassword, int createRoomTimeout, byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
-		public int Req_JoinRoom_Timeout(IJoinRoomTicket joinRoomTicket, string roomPassword, int joinRoomTimeout, byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
-		public int Req_RestoreRoom_Timeout(IRestoreRoomTicket restoreRoomTicket, int joinRoomTimeout, byte[] payload, int payloadSize, object context) { throw new NotImplementedException(); }
+		private AnsArg_XL_GetTicketToJoinRoom_1 TicketAnswer(int errorCode, XRPC.IMessage result, EVT_LOBBY ev)
+		{
+			AnsArg_XL_GetTicketToJoinRoom_1 ans = (AnsArg_XL_GetTicketToJoinRoom_1)result;
+			ev.errorCode = errorCode != 0 ? errorCode : ans.errCode;
+			return ans;
+		}
+
+		public int Req_GetTicketToCreateRoom(byte[] payload, int payloadSize, object context)
+		{
+			ReqArg_XL_SendToLobby_1 arg = new ReqArg_XL_SendToLobby_1();
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			return Call("XL_GetTicketToCreateRoom", arg, new AnsArg_XL_GetTicketToJoinRoom_1(), (remote, result, errorCode, ctx) => {
+				EVT_LOBBY_ANS_GET_TICKET_TO_CREATEROOM ev = new EVT_LOBBY_ANS_GET_TICKET_TO_CREATEROOM();
+				AnsArg_XL_GetTicketToJoinRoom_1 ans = TicketAnswer(errorCode, result, ev);
+				ev.createRoomTicket = ev.errorCode == 0 ? new CreateRoomTicket(ans.xpnAddr, ans.ticket) : null;
+				ev.payload = ans.contentData.ToArray();
+				ev.payloadSize = ans.contentData.Count;
+				ev.context = context;
+				Queue(ev);
+			});
+		}
+
+		public int Req_GetTicketToJoinRoom(uint roomNo, byte[] payload, int payloadSize, object context)
+		{
+			ReqArg_XL_GetTicketToJoinRoom_1 arg = new ReqArg_XL_GetTicketToJoinRoom_1();
+			arg.roomNo = roomNo;
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			return Call("XL_GetTicketToJoinRoom", arg, new AnsArg_XL_GetTicketToJoinRoom_1(), (remote, result, errorCode, ctx) => {
+				EVT_LOBBY_ANS_GET_TICKET_TO_JOINROOM ev = new EVT_LOBBY_ANS_GET_TICKET_TO_JOINROOM();
+				AnsArg_XL_GetTicketToJoinRoom_1 ans = TicketAnswer(errorCode, result, ev);
+				ev.joinRoomTicket = ev.errorCode == 0 ? new JoinRoomTicket(ans.xpnAddr, ans.roomId, ans.roomNo, ans.ticket) : null;
+				ev.payload = ans.contentData.ToArray();
+				ev.payloadSize = ans.contentData.Count;
+				ev.context = context;
+				Queue(ev);
+			});
+		}
+
+		public int Req_GetTicketToJoinRoomAuto(IRoomInfoFilterList roomInfoFilterList, bool matchMaking, byte[] payload, int payloadSize, object context)
+		{
+			RoomInfoFilterList filters = (roomInfoFilterList as RoomInfoFilterList) ?? new RoomInfoFilterList();
+			ReqArg_XL_GetTicketToJoinRoomAuto_1 arg = new ReqArg_XL_GetTicketToJoinRoomAuto_1();
+			arg.filterList.AddRange(filters.GetFilterList());
+			arg.compareModeList.AddRange(filters.GetCompareModeList());
+			arg.compareValueList.AddRange(filters.GetCompareValueList());
+			arg.matchMaking = matchMaking;
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			return Call("XL_GetTicketToJoinRoomAuto", arg, new AnsArg_XL_GetTicketToJoinRoom_1(), (remote, result, errorCode, ctx) => {
+				EVT_LOBBY_ANS_GET_TICKET_TO_JOINROOMAUTO ev = new EVT_LOBBY_ANS_GET_TICKET_TO_JOINROOMAUTO();
+				AnsArg_XL_GetTicketToJoinRoom_1 ans = TicketAnswer(errorCode, result, ev);
+				ev.joinRoomTicket = ev.errorCode == 0 ? new JoinRoomTicket(ans.xpnAddr, ans.roomId, ans.roomNo, ans.ticket) : null;
+				ev.matchMaking = matchMaking;
+				ev.payload = ans.contentData.ToArray();
+				ev.payloadSize = ans.contentData.Count;
+				ev.context = context;
+				Queue(ev);
+			});
+		}
+
+		/// <summary>
+		/// Starts a pre-room on the room server the ticket names and makes one call there. The
+		/// request times out through ObvoLin, which then releases the pre-room; an answer ends it
+		/// in done, unless the request has already timed out.
+		/// </summary>
+		private int PreRoom(string xpnAddr, string funcName, XRPC.IMessage arg, XRPC.IMessage result, EVT_LOBBY res, int timeout, Action<Room, int, XRPC.IMessage> done)
+		{
+			if (!joined_) {
+				return ErrorCode.DRADAVIO_CE_LOBBY_NOT_CONNECTED;
+			}
+			res.lobby = this;
+			uint reqId = eventHandler_.InsertRequestItem(res, timeout);
+			Room room = new Room(singletonInstance_, eventHandler_, secure_, this);
+			preRoomList_.InsertRoom(room);
+			int error = room.Connect(xpnAddr, funcName, arg, result, (errorCode, answer) => {
+				if (eventHandler_.DeleteRequestItem(reqId) == null) {
+					return;
+				}
+				preRoomList_.RemoveRoom(room);
+				done(room, errorCode, answer);
+				eventHandler_.QueueEvent(res);
+			});
+			if (error != 0) {
+				eventHandler_.DeleteRequestItem(reqId);
+				preRoomList_.RemoveRoom(room);
+				room.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
+			}
+			return error;
+		}
+
+		public int Req_CreateRoom_Timeout(ICreateRoomTicket createRoomTicket, string roomTitle, uint maxUsers, string roomPassword, int createRoomTimeout, byte[] payload, int payloadSize, object context)
+		{
+			CreateRoomTicket ticket = createRoomTicket as CreateRoomTicket;
+			if (ticket == null) {
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
+			}
+			ReqArg_XR_CreateRoom_1 arg = new ReqArg_XR_CreateRoom_1();
+			arg.usn = myLobbyUser_ == null ? 0 : myLobbyUser_.GetUserNo();
+			arg.ticket = ticket.ticket_;
+			arg.title = roomTitle;
+			arg.maxUsers = maxUsers;
+			arg.password = roomPassword;
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			EVTIMPL_LOBBY_ANS_CREATE_ROOM res = new EVTIMPL_LOBBY_ANS_CREATE_ROOM();
+			res.context = context;
+			int error = PreRoom(ticket.xpnAddr_, "XR_CreateRoom", arg, new AnsArg_XL_GetTicketToJoinRoom_1(), res, createRoomTimeout, (room, errorCode, result) => {
+				// The room is made; the pre-room only carried the call, and the creator joins with
+				// the ticket in the answer.
+				room.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_LEAVE);
+				AnsArg_XL_GetTicketToJoinRoom_1 ans = TicketAnswer(errorCode, result, res);
+				res.joinRoomTicket = res.errorCode == 0 ? new JoinRoomTicket(ans.xpnAddr, ans.roomId, ans.roomNo, ans.ticket) : null;
+				res.payload = ans.contentData.ToArray();
+				res.payloadSize = ans.contentData.Count;
+				res.preroom_ = null;
+			});
+			if (error == 0) {
+				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
+			}
+			return error;
+		}
+
+		/// <summary>
+		/// The end of a join or a restore: the room joins this lobby's rooms, or is released.
+		/// </summary>
+		private void RoomJoined(Room room, int errorCode, XRPC.IMessage result, EVT_LOBBY res)
+		{
+			AnsArg_XR_JoinRoom_1 ans = (AnsArg_XR_JoinRoom_1)result;
+			int error = errorCode != 0 ? errorCode : ans.errCode;
+			IRoom joined = null;
+			IRoomUserList userlist = null;
+			if (error == 0) {
+				room.Joined(ans);
+				myRoomList_.InsertRoom(room);
+				joined = room;
+				userlist = room.GetRoomUserList();
+			} else {
+				room.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
+			}
+			res.errorCode = error;
+			if (res is EVT_LOBBY_ANS_JOIN_ROOM) {
+				EVTIMPL_LOBBY_ANS_JOIN_ROOM join = (EVTIMPL_LOBBY_ANS_JOIN_ROOM)res;
+				join.room = joined; join.userlist = userlist; join.payload = ans.contentData.ToArray(); join.payloadSize = ans.contentData.Count; join.preroom_ = null;
+			} else {
+				EVTIMPL_LOBBY_ANS_RESTORE_ROOM restore = (EVTIMPL_LOBBY_ANS_RESTORE_ROOM)res;
+				restore.room = joined; restore.userlist = userlist; restore.payload = ans.contentData.ToArray(); restore.payloadSize = ans.contentData.Count; restore.preroom_ = null;
+			}
+		}
+
+		public int Req_JoinRoom_Timeout(IJoinRoomTicket joinRoomTicket, string roomPassword, int joinRoomTimeout, byte[] payload, int payloadSize, object context)
+		{
+			JoinRoomTicket ticket = joinRoomTicket as JoinRoomTicket;
+			if (ticket == null) {
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
+			}
+			ReqArg_XR_JoinRoom_1 arg = new ReqArg_XR_JoinRoom_1();
+			arg.roomId = ticket.roomId_;
+			arg.usn = myLobbyUser_ == null ? 0 : myLobbyUser_.GetUserNo();
+			arg.ticket = ticket.ticket_;
+			arg.password = roomPassword;
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			EVTIMPL_LOBBY_ANS_JOIN_ROOM res = new EVTIMPL_LOBBY_ANS_JOIN_ROOM();
+			res.context = context;
+			int error = PreRoom(ticket.xpnAddr_, "XR_JoinRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => RoomJoined(room, errorCode, result, res));
+			if (error == 0) {
+				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
+			}
+			return error;
+		}
+
+		public int Req_RestoreRoom_Timeout(IRestoreRoomTicket restoreRoomTicket, int joinRoomTimeout, byte[] payload, int payloadSize, object context)
+		{
+			RestoreRoomTicket ticket = restoreRoomTicket as RestoreRoomTicket;
+			if (ticket == null || !ticket.IsValid()) {
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
+			}
+			ReqArg_XR_JoinRoom_1 arg = new ReqArg_XR_JoinRoom_1();
+			arg.roomId = ticket.GetRoomId();
+			arg.usn = myLobbyUser_ == null ? 0 : myLobbyUser_.GetUserNo();
+			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
+			EVTIMPL_LOBBY_ANS_RESTORE_ROOM res = new EVTIMPL_LOBBY_ANS_RESTORE_ROOM();
+			res.context = context;
+			int error = PreRoom(ticket.GetXPNAddr(), "XR_RestoreRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => {
+				RoomJoined(room, errorCode, result, res);
+				if (res.errorCode == 0) {
+					ticket.SetInvalid();
+				}
+			});
+			if (error == 0) {
+				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
+			}
+			return error;
+		}
 	}
 }

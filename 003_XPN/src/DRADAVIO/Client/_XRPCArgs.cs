@@ -2006,5 +2006,1089 @@ namespace DRADAVIO.Client
 
 			}
 		}
+		/// <summary>
+		/// A ticket to join a room of the lobby by its number (XL_GetTicketToJoinRoom).
+		/// </summary>
+		sealed class ReqArg_XL_GetTicketToJoinRoom_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 264250433;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 roomNo;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_GetTicketToJoinRoom_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_GetTicketToJoinRoom_1.Load() - Invalid message identifier");
+				}
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// A ticket to join the first room that passes the filters (XL_GetTicketToJoinRoomAuto).
+		/// </summary>
+		sealed class ReqArg_XL_GetTicketToJoinRoomAuto_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 14906625;
+
+			private bool bSubMessageFlag = false;
+			public List<UInt32> filterList = new List<UInt32>();
+			public List<Byte> compareModeList = new List<Byte>();
+			public List<Int64> compareValueList = new List<Int64>();
+			public Boolean matchMaking;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XL_GetTicketToJoinRoomAuto_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += 4;
+
+				foreach(var elem in filterList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in compareModeList)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in compareValueList)
+				{
+					nLength += XDR.Translator.Serializer.GetLongLength(elem);
+				}
+
+				nLength += XDR.Translator.Serializer.GetBooleanLength(matchMaking);
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(filterList.Count));
+
+				foreach (var elem in filterList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(compareModeList.Count));
+
+				foreach (var elem in compareModeList)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(compareValueList.Count));
+
+				foreach (var elem in compareValueList)
+				{
+					XDR.Translator.Serializer.SaveLong(stream, elem);
+				}
+
+				XDR.Translator.Serializer.SaveBoolean(stream, matchMaking);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XL_GetTicketToJoinRoomAuto_1.Load() - Invalid message identifier");
+				}
+
+				filterList.Clear();
+				Int32 filterListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < filterListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					filterList.Add(newElem);
+				}
+
+				compareModeList.Clear();
+				Int32 compareModeListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < compareModeListLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					compareModeList.Add(newElem);
+				}
+
+				compareValueList.Clear();
+				Int32 compareValueListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < compareValueListLen; ++i)
+				{
+					Int64 newElem = XDR.Translator.Serializer.LoadLong(stream);
+					compareValueList.Add(newElem);
+				}
+
+				matchMaking = XDR.Translator.Serializer.LoadBoolean(stream);
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// A room ticket: the room, the room server's XPN address and the ticket it takes. The answer
+		/// to XL_GetTicketToCreateRoom, XL_GetTicketToJoinRoom, XL_GetTicketToJoinRoomAuto and XR_CreateRoom.
+		/// </summary>
+		sealed class AnsArg_XL_GetTicketToJoinRoom_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 256517201;
+
+			private bool bSubMessageFlag = false;
+			public Int32 errCode;
+			public UInt32 roomId;
+			public UInt32 roomNo;
+			public String xpnAddr;
+			public String ticket;
+			public List<Byte> contentData = new List<Byte>();
+
+			public AnsArg_XL_GetTicketToJoinRoom_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(errCode);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(xpnAddr, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(ticket, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveInt(stream, errCode);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				XDR.Translator.Serializer.SaveString(stream, xpnAddr, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, ticket, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("AnsArg_XL_GetTicketToJoinRoom_1.Load() - Invalid message identifier");
+				}
+
+				errCode = XDR.Translator.Serializer.LoadInt(stream);
+
+				roomId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				xpnAddr = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				ticket = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Creates a room on the room server with a create ticket (XR_CreateRoom).
+		/// </summary>
+		sealed class ReqArg_XR_CreateRoom_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 28851377;
+
+			private bool bSubMessageFlag = false;
+			public UInt64 usn;
+			public String ticket;
+			public String title;
+			public UInt32 maxUsers;
+			public String password;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XR_CreateRoom_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(ticket, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(title, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(maxUsers);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(password, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, ticket, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, title, "utf-8");
+
+				XDR.Translator.Serializer.SaveUInt(stream, maxUsers);
+
+				XDR.Translator.Serializer.SaveString(stream, password, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XR_CreateRoom_1.Load() - Invalid message identifier");
+				}
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				ticket = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				title = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				maxUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				password = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Joins a room with a join ticket and its password (XR_JoinRoom), or restores it (XR_RestoreRoom).
+		/// </summary>
+		sealed class ReqArg_XR_JoinRoom_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 46849633;
+
+			private bool bSubMessageFlag = false;
+			public UInt32 roomId;
+			public UInt64 usn;
+			public String ticket;
+			public String password;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XR_JoinRoom_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomId);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(ticket, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(password, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomId);
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, ticket, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, password, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XR_JoinRoom_1.Load() - Invalid message identifier");
+				}
+
+				roomId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				ticket = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				password = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Answer to a join or restore of a room: the room and its users, as parallel lists.
+		/// </summary>
+		sealed class AnsArg_XR_JoinRoom_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 195747681;
+
+			private bool bSubMessageFlag = false;
+			public Int32 errCode;
+			public UInt32 roomId;
+			public UInt32 roomNo;
+			public String title;
+			public UInt32 maxUsers;
+			public UInt32 roomState;
+			public UInt32 gameState;
+			public List<UInt64> usnList = new List<UInt64>();
+			public List<String> userIdList = new List<String>();
+			public List<String> nickList = new List<String>();
+			public List<Byte> ageList = new List<Byte>();
+			public List<Byte> genderList = new List<Byte>();
+			public List<UInt32> xpnIdList = new List<UInt32>();
+			public List<UInt32> p2pXpnIdList = new List<UInt32>();
+			public List<String> avatarIdList = new List<String>();
+			public List<Byte> contentData = new List<Byte>();
+
+			public AnsArg_XR_JoinRoom_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetIntLength(errCode);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomNo);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(title, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(maxUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomState);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(gameState);
+
+				nLength += 4;
+
+				foreach(var elem in usnList)
+				{
+					nLength += XDR.Translator.Serializer.GetULongLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in userIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetStringLength(elem, "utf-8");
+				}
+
+				nLength += 4;
+
+				foreach(var elem in nickList)
+				{
+					nLength += XDR.Translator.Serializer.GetStringLength(elem, "utf-8");
+				}
+
+				nLength += 4;
+
+				foreach(var elem in ageList)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in genderList)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in xpnIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in p2pXpnIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetUIntLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in avatarIdList)
+				{
+					nLength += XDR.Translator.Serializer.GetStringLength(elem, "utf-8");
+				}
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveInt(stream, errCode);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomNo);
+
+				XDR.Translator.Serializer.SaveString(stream, title, "utf-8");
+
+				XDR.Translator.Serializer.SaveUInt(stream, maxUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomState);
+
+				XDR.Translator.Serializer.SaveUInt(stream, gameState);
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(usnList.Count));
+
+				foreach (var elem in usnList)
+				{
+					XDR.Translator.Serializer.SaveULong(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(userIdList.Count));
+
+				foreach (var elem in userIdList)
+				{
+					XDR.Translator.Serializer.SaveString(stream, elem, "utf-8");
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(nickList.Count));
+
+				foreach (var elem in nickList)
+				{
+					XDR.Translator.Serializer.SaveString(stream, elem, "utf-8");
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(ageList.Count));
+
+				foreach (var elem in ageList)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(genderList.Count));
+
+				foreach (var elem in genderList)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(xpnIdList.Count));
+
+				foreach (var elem in xpnIdList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(p2pXpnIdList.Count));
+
+				foreach (var elem in p2pXpnIdList)
+				{
+					XDR.Translator.Serializer.SaveUInt(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(avatarIdList.Count));
+
+				foreach (var elem in avatarIdList)
+				{
+					XDR.Translator.Serializer.SaveString(stream, elem, "utf-8");
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("AnsArg_XR_JoinRoom_1.Load() - Invalid message identifier");
+				}
+
+				errCode = XDR.Translator.Serializer.LoadInt(stream);
+
+				roomId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomNo = XDR.Translator.Serializer.LoadUInt(stream);
+
+				title = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				maxUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				gameState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				usnList.Clear();
+				Int32 usnListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < usnListLen; ++i)
+				{
+					UInt64 newElem = XDR.Translator.Serializer.LoadULong(stream);
+					usnList.Add(newElem);
+				}
+
+				userIdList.Clear();
+				Int32 userIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < userIdListLen; ++i)
+				{
+					String newElem = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+					userIdList.Add(newElem);
+				}
+
+				nickList.Clear();
+				Int32 nickListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < nickListLen; ++i)
+				{
+					String newElem = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+					nickList.Add(newElem);
+				}
+
+				ageList.Clear();
+				Int32 ageListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < ageListLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					ageList.Add(newElem);
+				}
+
+				genderList.Clear();
+				Int32 genderListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < genderListLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					genderList.Add(newElem);
+				}
+
+				xpnIdList.Clear();
+				Int32 xpnIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < xpnIdListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					xpnIdList.Add(newElem);
+				}
+
+				p2pXpnIdList.Clear();
+				Int32 p2pXpnIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < p2pXpnIdListLen; ++i)
+				{
+					UInt32 newElem = XDR.Translator.Serializer.LoadUInt(stream);
+					p2pXpnIdList.Add(newElem);
+				}
+
+				avatarIdList.Clear();
+				Int32 avatarIdListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < avatarIdListLen; ++i)
+				{
+					String newElem = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+					avatarIdList.Add(newElem);
+				}
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// One room user and a payload: the pushes XR_OnJoinRoomUser and XR_OnLeaveRoomUser.
+		/// </summary>
+		sealed class ReqArg_XR_OnRoomUser_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 237015889;
+
+			private bool bSubMessageFlag = false;
+			public UInt64 usn;
+			public String userId;
+			public String nick;
+			public Byte age;
+			public Byte gender;
+			public UInt32 xpnId;
+			public UInt32 p2pXpnId;
+			public String avatarId;
+			public List<Byte> contentData = new List<Byte>();
+
+			public ReqArg_XR_OnRoomUser_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetULongLength(usn);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(userId, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetStringLength(nick, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetByteLength(age);
+
+				nLength += XDR.Translator.Serializer.GetByteLength(gender);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(xpnId);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(p2pXpnId);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(avatarId, "utf-8");
+
+				nLength += 4;
+
+				foreach(var elem in contentData)
+				{
+					nLength += XDR.Translator.Serializer.GetByteLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveULong(stream, usn);
+
+				XDR.Translator.Serializer.SaveString(stream, userId, "utf-8");
+
+				XDR.Translator.Serializer.SaveString(stream, nick, "utf-8");
+
+				XDR.Translator.Serializer.SaveByte(stream, age);
+
+				XDR.Translator.Serializer.SaveByte(stream, gender);
+
+				XDR.Translator.Serializer.SaveUInt(stream, xpnId);
+
+				XDR.Translator.Serializer.SaveUInt(stream, p2pXpnId);
+
+				XDR.Translator.Serializer.SaveString(stream, avatarId, "utf-8");
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(contentData.Count));
+
+				foreach (var elem in contentData)
+				{
+					XDR.Translator.Serializer.SaveByte(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XR_OnRoomUser_1.Load() - Invalid message identifier");
+				}
+
+				usn = XDR.Translator.Serializer.LoadULong(stream);
+
+				userId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				nick = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				age = XDR.Translator.Serializer.LoadByte(stream);
+
+				gender = XDR.Translator.Serializer.LoadByte(stream);
+
+				xpnId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				p2pXpnId = XDR.Translator.Serializer.LoadUInt(stream);
+
+				avatarId = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				contentData.Clear();
+				Int32 contentDataLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < contentDataLen; ++i)
+				{
+					Byte newElem = XDR.Translator.Serializer.LoadByte(stream);
+					contentData.Add(newElem);
+				}
+
+			}
+		}
+		/// <summary>
+		/// Push XR_OnUpdateRoomProperty: the room's properties as they now stand.
+		/// </summary>
+		sealed class ReqArg_XR_OnUpdateRoomProperty_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 85951441;
+
+			private bool bSubMessageFlag = false;
+			public String title;
+			public UInt32 maxUsers;
+			public UInt32 roomState;
+			public UInt32 gameState;
+
+			public ReqArg_XR_OnUpdateRoomProperty_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += XDR.Translator.Serializer.GetStringLength(title, "utf-8");
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(maxUsers);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(roomState);
+
+				nLength += XDR.Translator.Serializer.GetUIntLength(gameState);
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				XDR.Translator.Serializer.SaveString(stream, title, "utf-8");
+
+				XDR.Translator.Serializer.SaveUInt(stream, maxUsers);
+
+				XDR.Translator.Serializer.SaveUInt(stream, roomState);
+
+				XDR.Translator.Serializer.SaveUInt(stream, gameState);
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XR_OnUpdateRoomProperty_1.Load() - Invalid message identifier");
+				}
+
+				title = DRADAVIO.Client.DRADAVIOUtils.MakeStringNonNull(XDR.Translator.Serializer.LoadString(stream, "utf-8"));
+
+				maxUsers = XDR.Translator.Serializer.LoadUInt(stream);
+
+				roomState = XDR.Translator.Serializer.LoadUInt(stream);
+
+				gameState = XDR.Translator.Serializer.LoadUInt(stream);
+
+			}
+		}
+		/// <summary>
+		/// Push XR_OnNotifyNetworkStatus: the network status of each user of the room.
+		/// </summary>
+		sealed class ReqArg_XR_OnNotifyNetworkStatus_1 : XRPC.IMessage
+		{
+			public const int nMsgID = 142485041;
+
+			private bool bSubMessageFlag = false;
+			public List<UInt64> usnList = new List<UInt64>();
+			public List<Int32> statusList = new List<Int32>();
+
+			public ReqArg_XR_OnNotifyNetworkStatus_1()
+			{
+				bSubMessageFlag = true;
+			}
+
+			public override int GetLength()
+			{
+				int nLength = 0;
+
+				if (!bSubMessageFlag)
+					nLength += XDR.Translator.Serializer.GetIntLength(nMsgID);
+
+				nLength += 4;
+
+				foreach(var elem in usnList)
+				{
+					nLength += XDR.Translator.Serializer.GetULongLength(elem);
+				}
+
+				nLength += 4;
+
+				foreach(var elem in statusList)
+				{
+					nLength += XDR.Translator.Serializer.GetIntLength(elem);
+				}
+
+				return nLength;
+			}
+
+			public override void Save(System.IO.BinaryWriter stream)
+			{
+				if (!bSubMessageFlag)
+					stream.Write(System.Net.IPAddress.HostToNetworkOrder(nMsgID));
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(usnList.Count));
+
+				foreach (var elem in usnList)
+				{
+					XDR.Translator.Serializer.SaveULong(stream, elem);
+				}
+
+				stream.Write(System.Net.IPAddress.HostToNetworkOrder(statusList.Count));
+
+				foreach (var elem in statusList)
+				{
+					XDR.Translator.Serializer.SaveInt(stream, elem);
+				}
+			}
+
+			public override void Load(System.IO.BinaryReader stream)
+			{
+				if (!bSubMessageFlag)
+				{
+					Int32 nMessageID = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+
+					if (nMsgID != nMessageID)
+						throw new XDR.XDRException("ReqArg_XR_OnNotifyNetworkStatus_1.Load() - Invalid message identifier");
+				}
+
+				usnList.Clear();
+				Int32 usnListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < usnListLen; ++i)
+				{
+					UInt64 newElem = XDR.Translator.Serializer.LoadULong(stream);
+					usnList.Add(newElem);
+				}
+
+				statusList.Clear();
+				Int32 statusListLen = System.Net.IPAddress.NetworkToHostOrder(stream.ReadInt32());
+				for (int i = 0; i < statusListLen; ++i)
+				{
+					Int32 newElem = XDR.Translator.Serializer.LoadInt(stream);
+					statusList.Add(newElem);
+				}
+
+			}
+		}
 	}
 }
