@@ -14,6 +14,7 @@ namespace Servers
 		{
 			public UserRow user;
 			public Conn conn;
+			public int alives;
 		}
 
 		sealed class RoomRow
@@ -106,6 +107,16 @@ namespace Servers
 			}
 		}
 
+		/// <summary>
+		/// Keep-alives received from the user's room connections.
+		/// </summary>
+		public int RoomAlives(ulong usn)
+		{
+			lock (lock_) {
+				return rooms_.SelectMany(r => r.members).Where(m => m.user.usn == usn).Sum(m => m.alives);
+			}
+		}
+
 		void RegisterRoom()
 		{
 			On<ReqArg_XL_SendToLobby_1>("XL_GetTicketToCreateRoom", (conn, arg) => {
@@ -166,7 +177,11 @@ namespace Servers
 			On<ReqArg_XR_JoinRoom_1>("XR_JoinRoom", (conn, arg) => JoinRoom(conn, arg, false));
 			On<ReqArg_XR_JoinRoom_1>("XR_RestoreRoom", (conn, arg) => JoinRoom(conn, arg, true));
 			On<ReqArg_XL_Alive_1>("XR_Alive", (conn, arg) => {
-				return new AnsArg_XL_Alive_1 { errCode = conn.room == null ? ErrorCode.DRADAVIO_RE_CANNOT_FIND_USER : 0 };
+				if (conn.room == null) {
+					return new AnsArg_XL_Alive_1 { errCode = ErrorCode.DRADAVIO_RE_CANNOT_FIND_USER };
+				}
+				conn.room.members.First(m => m.conn == conn).alives++;
+				return new AnsArg_XL_Alive_1();
 			});
 			On<ReqArg_XL_SendToLobby_1>("XR_SendRoom", (conn, arg) => {
 				if (conn.room != null) {

@@ -30,6 +30,7 @@ namespace GameClient.Tests
 			host.AddUser(1001, "ticket-1001", "alice", "Alice", 20, 2, "a1");
 			host.AddUser(1002, "ticket-1002", "bob", "Bob", 30, 0, "b1");
 			host.AddUser(1003, "ticket-1003", "carol", "Carol", 40, 2, "c1");
+			host.AddUser(1004, "ticket-1004", "dave", "Dave", 50, 0, "d1");
 		}
 
 		public void Dispose()
