@@ -15,12 +15,16 @@ namespace Example
 				case "index": if (args.Length == 4) return Index(args[1], args[2], args[3]); break;
 				case "download": if (args.Length == 2 || args.Length == 3) return Download(args[1], args.Length == 3 ? args[2] : null); break;
 				case "lobbylist": if (args.Length == 5) return LobbyList(args[1], uint.Parse(args[2]), uint.Parse(args[3]), long.Parse(args[4])); break;
+				case "lobby": if (args.Length >= 7) return new LobbyRun(args).Run(); break;
 			}
 			Console.Error.WriteLine("usage:\n"
 				+ "  index <index file> <table> <key>\n"
 				+ "  download <url>                      a simple download\n"
 				+ "  download <folder url> <list name>   an update download of a list bundle\n"
-				+ "  lobbylist <cds address> <cds port> <lobby type> <game number>");
+				+ "  lobbylist <cds address> <cds port> <lobby type> <game number>\n"
+				+ "  lobby <cds address> <cds port> <lobby type> <game number> <usn> <ticket> [<usn2> <ticket2>] [secure] <step>...\n"
+				+ "    steps: send senduser invite users realtimeusers rooms realtimerooms release kick leave leave2 restore alive:<msec>\n"
+				+ "           create create:<password> join join:<password> autojoin sendroom senduserroom status leaveroom restoreroom wait:<seconds>");
 			return 2;
 		}
 
@@ -79,7 +83,7 @@ namespace Example
 		}
 
 		// Polls the client and dispatches what it hands out until done() or ten seconds have passed.
-		static void Pump(IObvoLin client, Func<bool> done)
+		internal static void Pump(IObvoLin client, Func<bool> done)
 		{
 			DateTime end = DateTime.Now.AddSeconds(10);
 			while (!done() && DateTime.Now < end) {
@@ -104,9 +108,9 @@ namespace Example
 				Console.WriteLine("Req_GetLobbyInfoList_Timeout error " + errorCode);
 				return 1;
 			}
-			Pump(client, () => printer.answered);
+			Pump(client, () => printer.answers > 0);
 			client.Release();
-			return printer.answered ? 0 : 1;
+			return printer.answers > 0 ? 0 : 1;
 		}
 	}
 }

@@ -280,7 +280,7 @@ namespace Servers
 			// The answer goes out when this returns; what the others see follows it.
 			ThreadPool.QueueUserWorkItem(state => {
 				lock (lock_) {
-					foreach (RoomMember other in room.members.Where(m => m.conn != null && m != member)) {
+					foreach (RoomMember other in room.members.Where(m => m.conn != null && m != member && !restore)) {
 						ReqArg_XR_OnRoomUser_1 push = RoomUserArg(member);
 						push.contentData.AddRange(arg.contentData);
 						Push(other.conn, "XR_OnJoinRoomUser", push);

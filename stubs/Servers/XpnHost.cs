@@ -44,6 +44,12 @@ namespace Servers
 		readonly Dictionary<uint, Conn> conns_ = new Dictionary<uint, Conn>();
 		readonly Dictionary<uint, Func<Conn, BinaryReader, XRPC.IMessage>> functions_ = new Dictionary<uint, Func<Conn, BinaryReader, XRPC.IMessage>>();
 		readonly Dictionary<uint, uint> checksums_ = new Dictionary<uint, uint>();
+		readonly Dictionary<uint, string> names_ = new Dictionary<uint, string>();
+
+		/// <summary>
+		/// When set, gets a line for every call a client makes.
+		/// </summary>
+		public Action<string> Log;
 		uint nextXpnId_ = 100;
 
 		public string Address { get; private set; }
@@ -206,6 +212,9 @@ namespace Servers
 			Func<Conn, BinaryReader, XRPC.IMessage> function;
 			int errorCode = 0;
 			XRPC.IMessage result = null;
+			if (Log != null) {
+				Log("xpn id " + conn.xpnId + " calls " + (names_.ContainsKey(funcId) ? names_[funcId] : funcId.ToString()));
+			}
 			if (!functions_.TryGetValue(funcId, out function)) {
 				errorCode = ErrorCode.XRPC_INVALID_RPCINFO;
 			} else if (checksums_[funcId] != checksum) {
@@ -260,6 +269,7 @@ namespace Servers
 		{
 			uint funcId = XRPC.Utils.GetXrpcFunctionNameHashValue(funcName);
 			checksums_[funcId] = XRPC.Utils.XrpcCheckSumGenerate(typeof(T));
+			names_[funcId] = funcName;
 			functions_[funcId] = (conn, reader) => {
 				T arg = new T();
 				arg.Load(reader);
