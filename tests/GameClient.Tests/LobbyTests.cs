@@ -42,10 +42,13 @@ namespace GameClient.Tests
 			cds.Dispose();
 		}
 
-		public IObvoLin Client(bool secure = false)
+		public IObvoLin Client(bool secure = false, bool noLock = false)
 		{
 			IObvoLin client = new ObvoLin();
 			client.Init(secure);
+			if (noLock) {
+				client.DisableLock();
+			}
 			clients.Add(client);
 			return client;
 		}
@@ -118,7 +121,7 @@ namespace GameClient.Tests
 		[Fact]
 		public void JoinOnTheSecureTransportAndTheRefusalsOfAJoin()
 		{
-			IObvoLin client = f_.Client(true);
+			IObvoLin client = f_.Client(true, true);
 			LobbyRecorder lobby = f_.Join(client, 1002);
 			Assert.Equal("bob", lobby.lobby.GetMyLobbyUser().GetId());
 

@@ -236,5 +236,22 @@ namespace GameClient.Tests
 			Assert.Null(watcher.lobby.GetRealtimeRoomInfoList(3));
 			Assert.Equal(ErrorCode.DRADAVIO_CE_LOBBY_ROOMINFOLIST_NOT_FOUND, watcher.lobby.Req_ReleaseRoomInfoList(3));
 		}
+
+		[Fact]
+		public void AJoinTheRoomServerNeverAnswersTimesOutAndDropsThePreRoom()
+		{
+			var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			silent.Start();
+			IObvoLin a = f_.Client();
+			LobbyRecorder alice = f_.Join(a, 1003, 1);
+			var ticket = new JoinRoomTicket("XPN:/p=XTCP;ip=127.0.0.1;port=" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port, 1, 1, "t");
+			Assert.Equal(0, alice.lobby.Req_JoinRoom_Timeout(ticket, "", 300, null, 0, "late"));
+			Net.Pump(() => alice.events.Count > 0, a);
+
+			Assert.Equal("JoinRoom " + (int)Common.ERROR_CODE.COMMON_TIMEOUT + " late", alice.events[0]);
+			Assert.Null(alice.room);
+			Assert.Equal(ErrorCode.DRADAVIO_CE_INVALID_PARAM, alice.lobby.Req_JoinRoom_Timeout(null, "", 300, null, 0, null));
+			silent.Stop();
+		}
 	}
 }
