@@ -33,7 +33,24 @@ namespace Servers
 		{
 			listener_ = new TcpListener(IPAddress.Parse(address), port);
 			listener_.Start();
-			new Thread(Accept) { IsBackground = true }.Start();
+			Listen(listener_, Serve);
+		}
+
+		/// <summary>
+		/// Serves each connection the listener accepts on a thread of its own, until it stops.
+		/// </summary>
+		internal static void Listen(TcpListener listener, Action<TcpClient> serve)
+		{
+			new Thread(() => {
+				try {
+					while (true) {
+						TcpClient client = listener.AcceptTcpClient();
+						new Thread(() => serve(client)) { IsBackground = true }.Start();
+					}
+				} catch (SocketException) {
+				} catch (ObjectDisposedException) {
+				}
+			}) { IsBackground = true }.Start();
 		}
 
 		/// <summary>
@@ -49,18 +66,6 @@ namespace Servers
 		public void Dispose()
 		{
 			listener_.Stop();
-		}
-
-		void Accept()
-		{
-			try {
-				while (true) {
-					TcpClient client = listener_.AcceptTcpClient();
-					new Thread(() => Serve(client)) { IsBackground = true }.Start();
-				}
-			} catch (SocketException) {
-			} catch (ObjectDisposedException) {
-			}
 		}
 
 		void Serve(TcpClient client)

@@ -62,7 +62,7 @@ namespace Servers
 			RegisterRoom();
 			listener_ = new TcpListener(IPAddress.Parse(address), port);
 			listener_.Start();
-			new Thread(Accept) { IsBackground = true }.Start();
+			CdsServer.Listen(listener_, Serve);
 		}
 
 		public void Dispose()
@@ -72,18 +72,6 @@ namespace Servers
 				foreach (Conn conn in conns_.Values.ToList()) {
 					conn.client.Close();
 				}
-			}
-		}
-
-		void Accept()
-		{
-			try {
-				while (true) {
-					TcpClient client = listener_.AcceptTcpClient();
-					new Thread(() => Serve(client)) { IsBackground = true }.Start();
-				}
-			} catch (SocketException) {
-			} catch (ObjectDisposedException) {
 			}
 		}
 

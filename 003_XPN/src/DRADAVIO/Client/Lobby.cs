@@ -235,16 +235,14 @@ namespace DRADAVIO.Client
 		/// Sends one call to the lobby server; with a result, answer runs when it comes back or
 		/// when the connection fails the call.
 		/// </summary>
+		private bool Live() { return !released_; }
+
 		private int Call(string funcName, XRPC.IMessage args, XRPC.IMessage result, XRPC.IRemote.AsyncRPCResultCallback answer)
 		{
-			XRPC.IRemote remote = connector_ == null ? null : connector_.GetRemote();
-			if (remote == null || released_) {
+			if (connector_ == null || released_) {
 				return ErrorCode.DRADAVIO_CE_LOBBY_NOT_CONNECTED;
 			}
-			if (!remote.AsyncCall(secure_ ? 4u : 0u, answer, result, null, funcName, args)) {
-				return ErrorCode.DRADAVIO_CE_RPC_CALL_FAIL;
-			}
-			return ErrorCode.DRADAVIO_SUCCESS;
+			return connector_.Call(secure_ ? 4u : 0u, funcName, args, result, answer, ErrorCode.DRADAVIO_CE_LOBBY_NOT_CONNECTED);
 		}
 
 		private void Queue(EVT_LOBBY ev)
@@ -257,44 +255,32 @@ namespace DRADAVIO.Client
 
 		private void RegisterRPC(XPN.IPeer peer)
 		{
-			Register<ReqArg_XL_SendToLobby_1>(peer, "XL_OnReceiveFromLobby", arg => {
+			connector_.Register<ReqArg_XL_SendToLobby_1>("XL_OnReceiveFromLobby", Live, arg => {
 				EVT_LOBBY_ON_RECEIVED_FROMLOBBY ev = new EVT_LOBBY_ON_RECEIVED_FROMLOBBY();
 				ev.payload = arg.contentData.ToArray();
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XL_OnLobbyUser_1>(peer, "XL_OnReceiveFromUser", arg => {
+			connector_.Register<ReqArg_XL_OnLobbyUser_1>("XL_OnReceiveFromUser", Live, arg => {
 				EVT_LOBBY_ON_RECEIVED_FROMUSER ev = new EVT_LOBBY_ON_RECEIVED_FROMUSER();
 				ev.sender = new LobbyUser(arg.usn, arg.userId, arg.nick, arg.age, arg.gender, arg.avatarId);
 				ev.payload = arg.contentData.ToArray();
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XL_OnInvite_1>(peer, "XL_OnInvite", OnInvite);
-			Register<ReqArg_XL_OnNotice_1>(peer, "XL_OnNotice", arg => {
+			connector_.Register<ReqArg_XL_OnInvite_1>("XL_OnInvite", Live, OnInvite);
+			connector_.Register<ReqArg_XL_OnNotice_1>("XL_OnNotice", Live, arg => {
 				EVT_LOBBY_ON_NOTICE ev = new EVT_LOBBY_ON_NOTICE();
 				ev.noticeMsg = arg.noticeMsg;
 				Queue(ev);
 			});
-			Register<AnsArg_XL_LeaveLobby_1>(peer, "XL_OnKicked", OnKicked);
-			Register<ReqArg_XL_OnRoomInfo_1>(peer, "XL_OnAddRoomInfo", arg => OnRoomInfo(arg, new EVT_LOBBY_ON_ADD_ROOMINFO()));
-			Register<ReqArg_XL_OnRoomInfo_1>(peer, "XL_OnUpdateRoomInfo", arg => OnRoomInfo(arg, new EVT_LOBBY_ON_UPDATE_ROOMINFO()));
-			Register<ReqArg_XL_OnRoomInfo_1>(peer, "XL_OnRemoveRoomInfo", arg => OnRoomInfo(arg, new EVT_LOBBY_ON_REMOVE_ROOMINFO()));
-			Register<ReqArg_XL_OnLobbyUser_1>(peer, "XL_OnAddLobbyUser", arg => OnLobbyUser(arg, new EVT_LOBBY_ON_ADD_LOBBYUSER()));
-			Register<ReqArg_XL_OnLobbyUser_1>(peer, "XL_OnUpdateLobbyUser", arg => OnLobbyUser(arg, new EVT_LOBBY_ON_UPDATE_LOBBYUSER()));
-			Register<ReqArg_XL_OnLobbyUser_1>(peer, "XL_OnRemoveLobbyUser", arg => OnLobbyUser(arg, new EVT_LOBBY_ON_REMOVE_LOBBYUSER()));
-		}
-
-		private void Register<T>(XPN.IPeer peer, string funcName, Action<T> handler) where T : XRPC.IMessage, new()
-		{
-			singletonInstance_.xrpc_.Register(peer, funcName, stream => {
-				T arg = new T();
-				arg.Load(stream);
-				if (!released_) {
-					handler(arg);
-				}
-				return null;
-			}, XRPC.Utils.XrpcCheckSumGenerate(typeof(T)), null);
+			connector_.Register<AnsArg_XL_LeaveLobby_1>("XL_OnKicked", Live, OnKicked);
+			connector_.Register<ReqArg_XL_OnRoomInfo_1>("XL_OnAddRoomInfo", Live, arg => OnRoomInfo(arg, new EVT_LOBBY_ON_ADD_ROOMINFO()));
+			connector_.Register<ReqArg_XL_OnRoomInfo_1>("XL_OnUpdateRoomInfo", Live, arg => OnRoomInfo(arg, new EVT_LOBBY_ON_UPDATE_ROOMINFO()));
+			connector_.Register<ReqArg_XL_OnRoomInfo_1>("XL_OnRemoveRoomInfo", Live, arg => OnRoomInfo(arg, new EVT_LOBBY_ON_REMOVE_ROOMINFO()));
+			connector_.Register<ReqArg_XL_OnLobbyUser_1>("XL_OnAddLobbyUser", Live, arg => OnLobbyUser(arg, new EVT_LOBBY_ON_ADD_LOBBYUSER()));
+			connector_.Register<ReqArg_XL_OnLobbyUser_1>("XL_OnUpdateLobbyUser", Live, arg => OnLobbyUser(arg, new EVT_LOBBY_ON_UPDATE_LOBBYUSER()));
+			connector_.Register<ReqArg_XL_OnLobbyUser_1>("XL_OnRemoveLobbyUser", Live, arg => OnLobbyUser(arg, new EVT_LOBBY_ON_REMOVE_LOBBYUSER()));
 		}
 
 		private void OnInvite(ReqArg_XL_OnInvite_1 arg)

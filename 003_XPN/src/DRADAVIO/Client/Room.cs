@@ -163,16 +163,14 @@ namespace DRADAVIO.Client
 			Release(reason);
 		}
 
+		private bool Live() { return joined_; }
+
 		private int Call(string funcName, XRPC.IMessage args, XRPC.IMessage result, XRPC.IRemote.AsyncRPCResultCallback answer)
 		{
-			XRPC.IRemote remote = connector_ == null ? null : connector_.GetRemote();
-			if (remote == null || released_) {
+			if (connector_ == null || released_) {
 				return ErrorCode.DRADAVIO_CE_ROOM_NOT_CONNECTED;
 			}
-			if (!remote.AsyncCall(secure_ ? 4u : 0u, answer, result, null, funcName, args)) {
-				return ErrorCode.DRADAVIO_CE_RPC_CALL_FAIL;
-			}
-			return ErrorCode.DRADAVIO_SUCCESS;
+			return connector_.Call(secure_ ? 4u : 0u, funcName, args, result, answer, ErrorCode.DRADAVIO_CE_ROOM_NOT_CONNECTED);
 		}
 
 		private void Queue(EVT_ROOM ev)
@@ -185,20 +183,20 @@ namespace DRADAVIO.Client
 
 		private void RegisterRPC(XPN.IPeer peer)
 		{
-			Register<ReqArg_XL_SendToLobbyUser_1>(peer, "XR_OnReceiveFromRoom", arg => {
+			connector_.Register<ReqArg_XL_SendToLobbyUser_1>("XR_OnReceiveFromRoom", Live, arg => {
 				EVT_ROOM_ON_RECEIVED_FROMROOM ev = new EVT_ROOM_ON_RECEIVED_FROMROOM();
 				ev.payload = arg.contentData.ToArray();
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XL_SendToLobbyUser_1>(peer, "XR_OnReceiveFromUser", arg => {
+			connector_.Register<ReqArg_XL_SendToLobbyUser_1>("XR_OnReceiveFromUser", Live, arg => {
 				EVT_ROOM_ON_RECEIVED_FROMUSER ev = new EVT_ROOM_ON_RECEIVED_FROMUSER();
 				ev.roomUser = roomUserList_.Find(arg.usn);
 				ev.payload = arg.contentData.ToArray();
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XR_OnRoomUser_1>(peer, "XR_OnJoinRoomUser", arg => {
+			connector_.Register<ReqArg_XR_OnRoomUser_1>("XR_OnJoinRoomUser", Live, arg => {
 				RoomUser roomUser = new RoomUser(arg.usn, arg.userId, arg.nick, arg.age, arg.gender, arg.xpnId, arg.p2pXpnId, arg.avatarId);
 				roomUserList_.Remove(arg.usn);
 				roomUserList_.Insert(roomUserList_.GetCount(), roomUser);
@@ -208,25 +206,25 @@ namespace DRADAVIO.Client
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XR_OnRoomUser_1>(peer, "XR_OnLeaveRoomUser", arg => {
+			connector_.Register<ReqArg_XR_OnRoomUser_1>("XR_OnLeaveRoomUser", Live, arg => {
 				EVT_ROOM_ON_LEAVEROOMUSER ev = new EVT_ROOM_ON_LEAVEROOMUSER();
 				ev.roomUser = roomUserList_.Remove(arg.usn) ?? new RoomUser(arg.usn, arg.userId, arg.nick, arg.age, arg.gender, arg.xpnId, arg.p2pXpnId, arg.avatarId);
 				ev.payload = arg.contentData.ToArray();
 				ev.payloadSize = arg.contentData.Count;
 				Queue(ev);
 			});
-			Register<ReqArg_XR_OnUpdateRoomProperty_1>(peer, "XR_OnUpdateRoomProperty", arg => {
+			connector_.Register<ReqArg_XR_OnUpdateRoomProperty_1>("XR_OnUpdateRoomProperty", Live, arg => {
 				title_ = arg.title;
 				maxUsers_ = arg.maxUsers;
 				gameState_ = (GAMESTATE)arg.gameState;
 				Queue(new EVT_ROOM_ON_UPDATE_ROOMPROPERTY());
 			});
-			Register<ReqArg_XL_OnNotice_1>(peer, "XR_OnNotice", arg => {
+			connector_.Register<ReqArg_XL_OnNotice_1>("XR_OnNotice", Live, arg => {
 				EVT_ROOM_ON_NOTICE ev = new EVT_ROOM_ON_NOTICE();
 				ev.noticeMsg = arg.noticeMsg;
 				Queue(ev);
 			});
-			Register<AnsArg_XL_LeaveLobby_1>(peer, "XR_OnKicked", arg => {
+			connector_.Register<AnsArg_XL_LeaveLobby_1>("XR_OnKicked", Live, arg => {
 				EVT_ROOM_ON_KICKED ev = new EVT_ROOM_ON_KICKED();
 				ev.errorCode = arg.errCode;
 				ev.payload = arg.contentData.ToArray();
@@ -234,7 +232,7 @@ namespace DRADAVIO.Client
 				Queue(ev);
 				Leave(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_KICKED);
 			});
-			Register<ReqArg_XR_OnNotifyNetworkStatus_1>(peer, "XR_OnNotifyNetworkStatus", arg => {
+			connector_.Register<ReqArg_XR_OnNotifyNetworkStatus_1>("XR_OnNotifyNetworkStatus", Live, arg => {
 				networkStatus_ = new Dictionary<ulong, int>();
 				for (int i = 0; i < arg.usnList.Count && i < arg.statusList.Count; ++i) {
 					networkStatus_[arg.usnList[i]] = arg.statusList[i];
@@ -243,18 +241,6 @@ namespace DRADAVIO.Client
 				ev.networkStatusList = new Dictionary<ulong, int>(networkStatus_);
 				Queue(ev);
 			});
-		}
-
-		private void Register<T>(XPN.IPeer peer, string funcName, Action<T> handler) where T : XRPC.IMessage, new()
-		{
-			singletonInstance_.xrpc_.Register(peer, funcName, stream => {
-				T arg = new T();
-				arg.Load(stream);
-				if (joined_) {
-					handler(arg);
-				}
-				return null;
-			}, XRPC.Utils.XrpcCheckSumGenerate(typeof(T)), null);
 		}
 
 		// IRoom

@@ -113,6 +113,36 @@ namespace DRADAVIO.Client
       return inst_.xrpc_.GetRemote(peer_, xpnId);
     }
 
+    /// <summary>
+    /// Calls the host; notConnected comes back when there is no remote, and a send failure gives
+    /// DRADAVIO_CE_RPC_CALL_FAIL. With a result, answer runs when the answer comes or the call fails.
+    /// </summary>
+    public int Call(uint callFlag, string funcName, XRPC.IMessage args, XRPC.IMessage result, XRPC.IRemote.AsyncRPCResultCallback answer, int notConnected)
+    {
+      if (remote_ == null)
+      {
+        return notConnected;
+      }
+      return remote_.AsyncCall(callFlag, answer, result, null, funcName, args) ? ErrorCode.DRADAVIO_SUCCESS : ErrorCode.DRADAVIO_CE_RPC_CALL_FAIL;
+    }
+
+    /// <summary>
+    /// Registers a function the host or another peer calls; handler gets its argument while live()
+    /// holds.
+    /// </summary>
+    public void Register<T>(string funcName, System.Func<bool> live, System.Action<T> handler) where T : XRPC.IMessage, new()
+    {
+      inst_.xrpc_.Register(peer_, funcName, stream => {
+        T arg = new T();
+        arg.Load(stream);
+        if (live())
+        {
+          handler(arg);
+        }
+        return null;
+      }, XRPC.Utils.XrpcCheckSumGenerate(typeof(T)), null);
+    }
+
     public void SetOnConnect(OnConnected onConnected)
     {
       fnOnConnected_ = onConnected;
