@@ -628,27 +628,28 @@ namespace DRADAVIO.Client
 		/// request times out through ObvoLin, which then releases the pre-room; an answer ends it
 		/// in done, unless the request has already timed out.
 		/// </summary>
-		private int PreRoom(string xpnAddr, string funcName, XRPC.IMessage arg, XRPC.IMessage result, EVT_LOBBY res, int timeout, Action<Room, int, XRPC.IMessage> done)
+		private int PreRoom(string xpnAddr, string funcName, XRPC.IMessage arg, XRPC.IMessage result, EVT_LOBBY res, int timeout, Action<Room, int, XRPC.IMessage> done, out Room room)
 		{
+			room = null;
 			if (!joined_) {
 				return ErrorCode.DRADAVIO_CE_LOBBY_NOT_CONNECTED;
 			}
 			res.lobby = this;
 			uint reqId = eventHandler_.InsertRequestItem(res, timeout);
-			Room room = new Room(singletonInstance_, eventHandler_, secure_, this);
-			preRoomList_.InsertRoom(room);
-			int error = room.Connect(xpnAddr, funcName, arg, result, (errorCode, answer) => {
+			Room preroom = room = new Room(singletonInstance_, eventHandler_, secure_, this);
+			preRoomList_.InsertRoom(preroom);
+			int error = preroom.Connect(xpnAddr, funcName, arg, result, (errorCode, answer) => {
 				if (eventHandler_.DeleteRequestItem(reqId) == null) {
 					return;
 				}
-				preRoomList_.RemoveRoom(room);
-				done(room, errorCode, answer);
+				preRoomList_.RemoveRoom(preroom);
+				done(preroom, errorCode, answer);
 				eventHandler_.QueueEvent(res);
 			});
 			if (error != 0) {
 				eventHandler_.DeleteRequestItem(reqId);
-				preRoomList_.RemoveRoom(room);
-				room.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
+				preRoomList_.RemoveRoom(preroom);
+				preroom.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
 			}
 			return error;
 		}
@@ -677,10 +678,7 @@ namespace DRADAVIO.Client
 				res.payload = ans.contentData.ToArray();
 				res.payloadSize = ans.contentData.Count;
 				res.preroom_ = null;
-			});
-			if (error == 0) {
-				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
-			}
+			}, out res.preroom_);
 			return error;
 		}
 
@@ -725,10 +723,7 @@ namespace DRADAVIO.Client
 			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
 			EVTIMPL_LOBBY_ANS_JOIN_ROOM res = new EVTIMPL_LOBBY_ANS_JOIN_ROOM();
 			res.context = context;
-			int error = PreRoom(ticket.xpnAddr_, "XR_JoinRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => RoomJoined(room, errorCode, result, res));
-			if (error == 0) {
-				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
-			}
+			int error = PreRoom(ticket.xpnAddr_, "XR_JoinRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => RoomJoined(room, errorCode, result, res), out res.preroom_);
 			return error;
 		}
 
@@ -749,10 +744,7 @@ namespace DRADAVIO.Client
 				if (res.errorCode == 0) {
 					ticket.SetInvalid();
 				}
-			});
-			if (error == 0) {
-				res.preroom_ = preRoomList_.GetRoom(preRoomList_.GetCount() - 1);
-			}
+			}, out res.preroom_);
 			return error;
 		}
 	}
