@@ -231,12 +231,12 @@ namespace DRADAVIO.Client
 			}
 		}
 
+		private bool Live() { return !released_; }
+
 		/// <summary>
 		/// Sends one call to the lobby server; with a result, answer runs when it comes back or
 		/// when the connection fails the call.
 		/// </summary>
-		private bool Live() { return !released_; }
-
 		private int Call(string funcName, XRPC.IMessage args, XRPC.IMessage result, XRPC.IRemote.AsyncRPCResultCallback answer)
 		{
 			if (connector_ == null || released_) {
