@@ -34,12 +34,12 @@ namespace Example
 		Printer Two { get { return printers_.Count > 1 ? printers_[1] : printers_[0]; } }
 
 		/// <summary>
-		/// Polls every client until done() holds (at most five seconds), then until no callback has
-		/// come for 300 ms.
+		/// Polls every client until done() holds (at most limit seconds, five by default), then until
+		/// no callback has come for 300 ms.
 		/// </summary>
-		void Settle(Func<bool> done)
+		void Settle(Func<bool> done, double limit = 5)
 		{
-			DateTime end = DateTime.Now.AddSeconds(5), quiet = DateTime.Now.AddMilliseconds(300);
+			DateTime end = DateTime.Now.AddSeconds(limit), quiet = DateTime.Now.AddMilliseconds(300);
 			while (DateTime.Now < end && (!done() || DateTime.Now < quiet)) {
 				bool any = false;
 				foreach (IObvoLin client in clients_) {
@@ -59,7 +59,7 @@ namespace Example
 		void Wait(double seconds)
 		{
 			DateTime end = DateTime.Now.AddSeconds(seconds);
-			Settle(() => DateTime.Now > end);
+			Settle(() => DateTime.Now > end, seconds);
 		}
 
 		void Check(string request, int errorCode)

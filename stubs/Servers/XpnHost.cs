@@ -1,6 +1,6 @@
-// Stand-in for the game's XPN host, serving as lobby server. It is not the real server: it speaks the
-// XPN TCP transport and XRPC as the client's own code reads them, keeps its lobbies, users and
-// sessions in memory, answers from them and pushes from them.
+// Stand-in for the game's XPN host, serving as lobby server and room server. It is not the real
+// server: it speaks the XPN TCP transport and XRPC as the client's own code reads them, keeps its
+// lobbies, users, sessions and rooms in memory, answers from them and pushes from them.
 using System;
 using System.Collections.Generic;
 using System.IO;
