@@ -58,8 +58,7 @@ namespace Example
 
 		void Wait(double seconds)
 		{
-			DateTime end = DateTime.Now.AddSeconds(seconds);
-			Settle(() => DateTime.Now > end, seconds);
+			Settle(() => false, seconds);
 		}
 
 		void Check(string request, int errorCode)
