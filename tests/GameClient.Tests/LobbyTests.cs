@@ -254,6 +254,22 @@ namespace GameClient.Tests
 		}
 
 		[Fact]
+		public void AnswersStillReachTheirCallsOnceTheCallCountPassesSixteenBits()
+		{
+			IObvoLin a = f_.Client();
+			LobbyRecorder alice = f_.Join(a, 1004, 2);
+			alice.lobby.SetAliveInterval(0);
+			for (int i = 0; i < 65535; ++i) {
+				((Lobby)alice.lobby).SendKeepAlive(DateTime.Now);
+			}
+			for (int i = 0; i < 2; ++i) {
+				Assert.Equal(0, alice.lobby.Req_GetLobbyUserList(0, 10, LobbyUserSort.LUS_JOINTIME_ASCEND, null, i));
+				Net.Pump(() => alice.events.Count > i, a);
+				Assert.Equal("GetLobbyUserList 0 " + i, alice.events[i]);
+			}
+		}
+
+		[Fact]
 		public void LobbyUserListsFilterAndFollowTheLobby()
 		{
 			IObvoLin a = f_.Client(), b = f_.Client(), c = f_.Client(), d = f_.Client();

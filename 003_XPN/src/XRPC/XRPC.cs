@@ -57,7 +57,7 @@ namespace XRPC
         Common.SingletonManager inst_;
         private XPN.IPeer peer_;
         private uint xpnID_;
-        private uint seq_;
+        private ushort seq_;
 
         private WaiterPool waiterPool_ = new WaiterPool();
 
@@ -84,8 +84,9 @@ namespace XRPC
             }
         }
         /// <summary>
-        /// First removes every pool of this peer from the shared table, then fails each pending
-        /// call by invoking its callback with disconnectReason as the error code.
+        /// First removes this remote's pool from the shared table, leaving the other remotes of the
+        /// peer theirs, then fails each pending call by invoking its callback with disconnectReason
+        /// as the error code.
         /// </summary>
         public void Release(int disconnectReason)
         {
@@ -94,7 +95,13 @@ namespace XRPC
              * 원격을 Free 할 시에는 Waiter Pool 에 등록된 모든 rpc 가 꺠진다.. 
              * 콜백 함수를 호출해서 응답을 주고 Waiter Pool 에서 정리한다..
              */
-            inst_.waiterPools_.Remove(peer_);
+            Dictionary<uint, WaiterPool> pools;
+            if (inst_.waiterPools_.TryGetValue(peer_, out pools) && pools.ContainsKey(xpnID_) && pools[xpnID_] == waiterPool_)
+            {
+                pools.Remove(xpnID_);
+                if (pools.Count == 0)
+                    inst_.waiterPools_.Remove(peer_);
+            }
 
             Dictionary<IPeer, Dictionary<uint, RetRPCInfo>>.Enumerator enumer = waiterPool_.GetEnumerator();
             while (enumer.MoveNext())
@@ -154,9 +161,11 @@ namespace XRPC
             buffer.Close();
             memStream.Close();
 
-            // A send failure returns false, but any waiter stored above stays in the pool.
+            // A send failure returns false and drops the waiter stored above.
             if (false == peer_.Send(xpnID_, headerBytes, null, cf | (uint)SendFlag.RETURN_EVENT))
             {
+                if (resultCallback != null)
+                    waiterPool_.DeleteWaiterData(peer_, (ushort)(seq_ - 1));
                 return false;
             }
 
@@ -564,8 +573,19 @@ namespace XRPC
                         // Subtracts the 11-byte header from the received size.
                         ret = inst_.xrpcStub_.Call(peer, recvEvt.senderId, rpcFuncId, headPackStream, recvEvt.bytesReceived - 11, ret, need2Answer, seq, flag);
 
-                        if (0 != ret)
+                        if (0 != ret && need2Answer)
                         {   // 리모트에 대한 호출이 실패할 경우!!
+                            // The caller gets an answer carrying the error code, with no result.
+                            MemoryStream answer = new MemoryStream();
+                            BinaryWriter writer = new BinaryWriter(answer, new UTF8Encoding());
+                            foreach (char c in Utils.XRPC_ID)
+                                writer.Write(c);
+                            writer.Write((byte)flag);
+                            writer.Write(IPAddress.HostToNetworkOrder((int)rpcFuncId));
+                            writer.Write(IPAddress.HostToNetworkOrder((short)seq));
+                            writer.Write(IPAddress.HostToNetworkOrder((int)ret));
+                            writer.Flush();
+                            peer.Send(recvEvt.senderId, answer.ToArray(), null, flag | (uint)SendFlag.RETURN_EVENT);
                         }
                     }
                     else
