@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -40,6 +42,31 @@ namespace GameClient.Tests
 			Assert.Null(client.PollEventMsg());
 			client.Release();
 			silent.Stop();
+		}
+
+		[Fact]
+		public void TheNoLockQueueKeepsEveryResultWhileItsReaderFallsBehind()
+		{
+			var queue = new ReceiveResultQueue_NoLock();
+			var writer = new Thread(() => {
+				for (int i = 0; i < 600; ++i) {
+					queue.Enqueue(new ReceiveResultQueue_NoLock.ReceiveResult { bytes = i });
+				}
+			});
+			writer.IsBackground = true;
+			writer.Start();
+			Thread.Sleep(200);
+
+			var read = new List<int>();
+			ReceiveResultQueue_NoLock.ReceiveResult result;
+			for (DateTime end = DateTime.Now.AddSeconds(5); read.Count < 600 && DateTime.Now < end; ) {
+				if (queue.Dequeue(out result)) {
+					read.Add(result.bytes);
+				} else {
+					Thread.Sleep(1);
+				}
+			}
+			Assert.Equal(Enumerable.Range(0, 600), read);
 		}
 
 		[Fact]

@@ -23,11 +23,13 @@ namespace DRADAVIO.Client
 		}
 
 		/// <summary>
-		/// Holds one writer and one reader only. Nothing checks for a full ring, so the 500th
-		/// pending result makes wIndex_ equal rIndex_ and the queue looks empty.
+		/// Holds one writer and one reader only. With 499 results pending the ring is full, and the
+		/// writer waits for the reader to take one, so wIndex_ never catches up with rIndex_.
 		/// </summary>
 		public void Enqueue(ReceiveResult r) {
-			
+			while( (wIndex_ + 1) % N == rIndex_ ) {
+				System.Threading.Thread.Sleep(1);
+			}
 			array_[wIndex_] = r;
 			if( wIndex_ == (N-1) ) {
 				wIndex_ =0;
