@@ -58,6 +58,20 @@ namespace GameClient.Tests
 		}
 
 		[Fact]
+		public void ARoomInsertedAndRemovedWhileTheListIsFrozenStaysOut()
+		{
+			IObvoLin a = f_.Client();
+			LobbyRecorder alice = f_.Join(a, 1001, 2);
+			var room = new Room(null, null, false, (Lobby)alice.lobby);
+			var rooms = new RoomList();
+			rooms.PreventFromChangingSize();
+			rooms.InsertRoom(room);
+			Assert.True(rooms.RemoveRoom(room));
+			rooms.AllowToChangeSize();
+			Assert.Equal(0, rooms.GetCount());
+		}
+
+		[Fact]
 		public void TicketsToJoinByNumberOrByFilters()
 		{
 			IObvoLin a = f_.Client(), b = f_.Client();

@@ -44,10 +44,10 @@ namespace DRADAVIO.Client
                 return this.lobbyList_.Remove(lobby);
             }
             else {
-                // The check is against the current contents only. A lobby queued for insert is not
-                // found, so it returns false and the insert still happens later. A lobby already
-                // queued for removal returns true again, and gets a second removal queued.
-                if (this.lobbyList_.Contains(lobby)) {
+                // The check is against the current contents and the queued inserts, so a lobby
+                // queued for insert gets its removal queued after it. A lobby already queued for
+                // removal returns true again, and gets a second removal queued.
+                if (this.lobbyList_.Contains(lobby) || this.delayOperations_.Contains(new DelayOperation(DelayOperation.OpCode.Insert, lobby))) {
                     this.delayOperations_.Add(new DelayOperation(DelayOperation.OpCode.Remove, lobby));
                     return true;
                 }

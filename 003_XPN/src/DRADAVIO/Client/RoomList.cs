@@ -73,8 +73,8 @@ namespace DRADAVIO.Client
       else
       {
         // Returns true as soon as the removal is queued, though the room stays in the list until
-        // AllowToChangeSize.
-        if (roomList_.Contains(room))
+        // AllowToChangeSize. A room whose insert is still queued is found too.
+        if (roomList_.Contains(room) || delayOperations_.Contains(new DelayOperation(DelayOperation.OpCode.Insert, room)))
         {
           delayOperations_.Add(new DelayOperation(DelayOperation.OpCode.Remove, room));
           return true;
