@@ -174,8 +174,7 @@ namespace XPN
 			
 			if ( id == uint.MaxValue && ( (flags & 32u) != 0) )
 			{
-				Broadcast( myXpnId_, packet, flags );
-				return true;
+				return Broadcast( myXpnId_, packet, flags );
 			}
 			
 			if ( directPeer_ == null || directPeer_.xpnId_ != id )
@@ -359,6 +358,10 @@ namespace XPN
 		/// <param name="len">受信したメッセージのサイズ</param>
 		public void OnRecved(ILink link, int errorCode, Byte[] msg, int len)
 		{
+			// A stream-busy report carries no message.
+			if ( errorCode < 0 )
+				return;
+
 			// HOST
 			// ヘッダ識別
 			uint cmdId = msg[0];

@@ -95,7 +95,7 @@ namespace XPN
                 singletonInstance_.log_.DebugLog("[TcpTransportProvider.Connect()] exception : " + ex.ToString());
                 return false;
             }
-            tcpSocket.SetOnConnected(OnConnected, this);
+            tcpSocket.SetOnConnected(OnConnected, context);
             tcpSocket.SetOnReceived(OnReceived, this);
             tcpSocket.SetOnClose(OnDisconnected, this);
 
