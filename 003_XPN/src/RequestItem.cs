@@ -33,13 +33,14 @@ class RequestItem
     }
 
     /// <summary>
-    /// The timer is stopped but not disposed; a callback that is already running can still enqueue
+    /// The timer is stopped and disposed; a callback that is already running can still enqueue
     /// the id.
     /// </summary>
     internal void DisableTimer()
     {
         if(timer_ != null) {
             timer_.Change(Timeout.Infinite, Timeout.Infinite);
+            timer_.Dispose();
             timer_ = null;
         }
     }

@@ -201,14 +201,17 @@ namespace DRADAVIO.Client
 			}
 			catch(ArgumentOutOfRangeException) {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] cdsClientSocket_.Connect(" + ip + ", " + port + ") failed. port number is not valid.");
+				ResetCdsData();
 				return 1126657;
 			}
 			catch (ArgumentException) {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] invalid param : ip length is zero.");
+				ResetCdsData();
 				return 1126401;
 			}
 			catch {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] cdsClientSocket_.Connect(" + ip + ", " + port + ") failed.");
+				ResetCdsData();
 				return 1126657;
 			}
 		
