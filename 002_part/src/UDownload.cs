@@ -207,6 +207,9 @@ public class UDownload
 
 		for(int i = 0; i < _queue.Count; i++) {
 			if(_queue[i]._list != null) {
+				if(_queue[i]._list._www != null) {
+					_queue[i]._list._www.Dispose();
+				}
 				UnityEngine.Object.DestroyImmediate(_queue[i]._list, true);
 			}
 		}
@@ -581,13 +584,17 @@ public class UDownload
 								{
 									// Error code 112 is ERROR_DISK_FULL.
 									// Error code 39 indicates that the disk has insufficient space.
+									// Error code 28 is ENOSPC, which .NET on Unix carries as is.
+									// The code is the exception's own, in the low word of its HResult.
 									const int HResult_ERROR = 112;
 									const int HResult_SPACE = 39;
-									int lastWin32Error = Marshal.GetLastWin32Error();
-									if (HResult_ERROR == lastWin32Error || HResult_SPACE == lastWin32Error)
+									const int HResult_ENOSPC = 28;
+									int ioError = ioException.HResult & 0xFFFF;
+									if (HResult_ERROR == ioError || HResult_SPACE == ioError || HResult_ENOSPC == ioError)
 									{
 										if (!string.IsNullOrEmpty(largecacheDirFullPath))
 										{
+											item._cachePath = largecacheDirFullPath;
 											if (Directory.Exists(largecacheDirFullPath))
 											{
 												Directory.Delete(largecacheDirFullPath, true);

@@ -166,6 +166,23 @@ namespace GameClient.Tests
 		}
 
 		[Fact]
+		public void AFullDiskWhileUnpackingShowsTheDiskFullDialog()
+		{
+			ServeThreeItems(3);
+			string item = Directory.CreateDirectory(Path.Combine(cache_, "Caramel", "data_text.bytes")).FullName;
+			File.CreateSymbolicLink(Path.Combine(item, "11.2"), "/dev/full");
+			File.WriteAllText(Path.Combine(item, "other"), "");
+			int dialogs = 0;
+			UDownload.OnShowDiskFullDialog = () => dialogs++;
+			try {
+				Update("list", null);
+			} finally {
+				UDownload.OnShowDiskFullDialog = null;
+			}
+			Assert.Equal(1, dialogs);
+		}
+
+		[Fact]
 		public void EvaluatorFalseSkipsAnItemAndNullPausesTheList()
 		{
 			ServeThreeItems(3);
