@@ -137,6 +137,47 @@ namespace GameClient.Tests
 			Assert.Equal(1, client.GetLobbyManager().GetMyLobbyList().GetCount());
 		}
 
+		/// <summary>
+		/// Keeps what the transport hands up, per link.
+		/// </summary>
+		sealed class LinkRecorder : XPN.ITransportProviderCallback
+		{
+			public readonly List<KeyValuePair<XPN.ILink, byte[]>> received = new List<KeyValuePair<XPN.ILink, byte[]>>();
+			public readonly List<XPN.ILink> links = new List<XPN.ILink>();
+
+			public void OnInitCompleted(XPN.TransportProviderParams p, bool success) { }
+			public void OnUninitCompleted(XPN.TransportProviderParams p) { }
+			public void OnConnected(XPN.ILink link, int errorCode, object context) { links.Add(link); }
+			public void OnRecved(XPN.ILink link, int errorCode, byte[] msg, int len) { received.Add(new KeyValuePair<XPN.ILink, byte[]>(link, msg.Take(len).ToArray())); }
+			public void OnDisconnected(XPN.ILink link, int errorCode) { }
+		}
+
+		[Fact]
+		public void TwoSecureLinksOfOneTransportEachKeepTheirOwnKey()
+		{
+			IObvoLin client = f_.Client(true);
+			var inst = new Common.SingletonManager();
+			inst.Init((ObvoLin)client, new Common.Log(), new XPN.Engine(), new XRPC.XRPC(inst), new XRPC.XRPCStub());
+			var transport = new XPN.TcpTransportProvider(inst);
+			var recorder = new LinkRecorder();
+			transport.Init(new XPN.TransportProviderParams { callback = recorder, security = true });
+			string address = "XPN:/p=XTCP;ip=127.0.0.1;port=" + f_.host.Port;
+			Assert.True(transport.Connect(address, null));
+			Net.Pump(() => recorder.received.Count == 1, client);
+			Assert.True(transport.Connect(address, null));
+			Net.Pump(() => recorder.received.Count == 2, client);
+
+			// A route message to the first link's own id comes back on it, encrypted with its key.
+			byte[] route = new byte[] { 1, 0, 0, 0, 0 }.Concat(recorder.received[0].Value.Skip(5).Take(4)).Concat(new byte[8]).Concat(Bytes("back")).ToArray();
+			var packet = new XPN.XPNMemory((uint)route.Length + 7);
+			packet.Write(route, (uint)route.Length);
+			Assert.True(transport.Send(recorder.received[0].Key, packet, 0));
+			Net.Pump(() => recorder.received.Count == 3, client);
+
+			Assert.Same(recorder.received[0].Key, recorder.received[2].Key);
+			Assert.Equal(route, recorder.received[2].Value);
+		}
+
 		[Fact]
 		public void AJoinTheServerNeverAnswersTimesOut()
 		{

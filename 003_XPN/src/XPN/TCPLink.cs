@@ -20,6 +20,7 @@ namespace XPN
 		private UInt32			sendSeq_;
 		private UInt32			recvSeq_;
 		private Boolean			security_;
+		internal global::XPN.Security.CryptoManager	cryptoManager_;
 		
 		private Boolean			handshaked_;
 		

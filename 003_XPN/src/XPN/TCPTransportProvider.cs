@@ -47,7 +47,6 @@ namespace XPN
         bool inited_ = false;
         TransportProviderParams params_;
         private Common.SingletonManager singletonInstance_;
-        global::XPN.Security.CryptoManager cryptoManager_ = null;
 
         internal TcpTransportProvider(Common.SingletonManager singletonInstance)
 {
@@ -243,7 +242,7 @@ namespace XPN
         {
             // decripts user msg.
             if (tcpLink.IsSecure() && (header.flag & XPNTF_SECURE) == XPNTF_SECURE) {
-                global::XPN.Security.CryptoManager manager = cryptoManager_;
+                global::XPN.Security.CryptoManager manager = tcpLink.cryptoManager_;
                 byteArray = manager.Decrypt(byteArray);
                 params_.callback.OnRecved(tcpLink, 0, byteArray, (int)bufLen);
             } else {
@@ -308,7 +307,7 @@ namespace XPN
             if (connect.errorCode != 0) {
                 Disconnect(tcpLink, 991243);
             } else {
-                cryptoManager_ = new global::XPN.Security.CryptoManager(connect.Key_Cipher.ToArray(), connect.IV.ToArray());
+                tcpLink.cryptoManager_ = new global::XPN.Security.CryptoManager(connect.Key_Cipher.ToArray(), connect.IV.ToArray());
                 tcpLink.SetHandShaked(0);
             }
             params_.callback.OnConnected(tcpLink, (int)connect.errorCode, tcpLink.GetConnectContext());
@@ -321,7 +320,7 @@ namespace XPN
 
         private bool SendSecure(TCPLink tcpLink, XPNMemory packet, uint flags)
         {
-            global::XPN.Security.CryptoManager manager = cryptoManager_;
+            global::XPN.Security.CryptoManager manager = tcpLink.cryptoManager_;
 
             //Direct memory access
             byte[] byteArray = new byte[packet.GetWrittenLength()];
