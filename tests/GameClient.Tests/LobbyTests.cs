@@ -143,11 +143,10 @@ namespace GameClient.Tests
 		sealed class LinkRecorder : XPN.ITransportProviderCallback
 		{
 			public readonly List<KeyValuePair<XPN.ILink, byte[]>> received = new List<KeyValuePair<XPN.ILink, byte[]>>();
-			public readonly List<XPN.ILink> links = new List<XPN.ILink>();
 
 			public void OnInitCompleted(XPN.TransportProviderParams p, bool success) { }
 			public void OnUninitCompleted(XPN.TransportProviderParams p) { }
-			public void OnConnected(XPN.ILink link, int errorCode, object context) { links.Add(link); }
+			public void OnConnected(XPN.ILink link, int errorCode, object context) { }
 			public void OnRecved(XPN.ILink link, int errorCode, byte[] msg, int len) { received.Add(new KeyValuePair<XPN.ILink, byte[]>(link, msg.Take(len).ToArray())); }
 			public void OnDisconnected(XPN.ILink link, int errorCode) { }
 		}
@@ -169,7 +168,7 @@ namespace GameClient.Tests
 
 			// A route message to the first link's own id comes back on it, encrypted with its key.
 			byte[] route = new byte[] { 1, 0, 0, 0, 0 }.Concat(recorder.received[0].Value.Skip(5).Take(4)).Concat(new byte[8]).Concat(Bytes("back")).ToArray();
-			var packet = new XPN.XPNMemory((uint)route.Length + 7);
+			var packet = new XPN.XPNMemory((uint)route.Length + transport.GetMaxHeaderSizeOfUserMsg());
 			packet.Write(route, (uint)route.Length);
 			Assert.True(transport.Send(recorder.received[0].Key, packet, 0));
 			Net.Pump(() => recorder.received.Count == 3, client);
