@@ -92,12 +92,12 @@ namespace TestTool.Exporter
         public List<string> headers = new List<string>();
 
 
-        public EscapeHashIndex GetValue(string nIndex)
+        public EscapeHashIndex GetValue(string nKey)
         {
             // A missing key returns null. A null key throws ArgumentNullException from the
             // dictionary.
-            if (values.ContainsKey(nIndex))
-                return values[nIndex];
+            if (values.ContainsKey(nKey))
+                return values[nKey];
 
             return null;
         }
