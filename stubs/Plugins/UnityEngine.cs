@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: a plain replacement of the UnityEngine types that 002_part
+// Stand-in for the Unity engine: a plain replacement of the UnityEngine types that the downloader
 // calls, with only the members it calls. It is not the engine; it lets the downloader run.
 // WWW reads file:// URLs; asset bundles use this stand-in's own plain format (see README).
 using System;
