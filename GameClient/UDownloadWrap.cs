@@ -22,12 +22,12 @@ public class UDownloadWrap
   // Queue a simple (one-file, non-update) download         
   public void Download(string url, Action<WWW> completer) { Download(url, completer, ValidateError, null); }
   public void Download(string url, Action<WWW> completer, Func<WWW, bool> validator) { Download(url, completer, validator, null); }
-  public void Download(string url, Action<WWW> __completer, Func<WWW, bool> __validator, Func<string, IEnumerator<Nullable<bool>>> __finder)
+  public void Download(string url, Action<WWW> completer, Func<WWW, bool> validator, Func<string, IEnumerator<Nullable<bool>>> finder)
   {
     UDownload.Queue(url,
-        job => CompleteDownload(job, __completer),
-        __validator == null ? default(Func<int, bool>) : job => __validator(UDownload._jobs[job]._www),
-        __finder == null ? default(Func<int, IEnumerator<bool?>>) : job => __finder(UDownload._jobs[job]._url)
+        job => CompleteDownload(job, completer),
+        validator == null ? default(Func<int, bool>) : job => validator(UDownload._jobs[job]._www),
+        finder == null ? default(Func<int, IEnumerator<bool?>>) : job => finder(UDownload._jobs[job]._url)
           );
     // The concurrency is applied only when justQueued is set.
     if (UDownload.justQueued) UDownload._count = _downloadCount;
@@ -84,17 +84,17 @@ public class UDownloadWrap
   }}
 
   // Download update from web path, calling closures for completion and asset download
-  public void DownloadUpdate(string path, string  mul, Action<WWW> completer) { DownloadUpdate(path, mul, completer, null, null); }
-  public void DownloadUpdate(string path, string  mul, Action<WWW> completer, Action<string, object> loader) { DownloadUpdate(path, mul, completer, loader, null); }
-  public void DownloadUpdate(string path, string  mul, Action<WWW> __completer, Action<string, object> __loader, Func<string, bool?> evaluator)
+  public void DownloadUpdate(string path, string list, Action<WWW> completer) { DownloadUpdate(path, list, completer, null, null); }
+  public void DownloadUpdate(string path, string list, Action<WWW> completer, Action<string, object> loader) { DownloadUpdate(path, list, completer, loader, null); }
+  public void DownloadUpdate(string path, string list, Action<WWW> completer, Action<string, object> loader, Func<string, bool?> evaluator)
   {
     // For example, "a/b" and "m" give "a/b/m", so a path ending in '/' gives a doubled slash.
-    string source = path + '/' + mul;
+    string source = path + '/' + list;
     UDownload.QueueList(
     source,
-    job => CompleteDownload(job, __completer),
+    job => CompleteDownload(job, completer),
     job => ValidateError(UDownload._jobs[job]._www),
-    (asset, job) => LoadUpdate(asset, job, __loader),
+    (asset, job) => LoadUpdate(asset, job, loader),
     evaluator
     );
     // The directory and concurrency are set only when justQueued is set. Otherwise the current
