@@ -125,8 +125,7 @@ public class UDownload
 		public IEnumerator<bool?> Finder(int job)
 		{
 			if(_finder != null) {
-				IEnumerator<bool?> enumerator = _finder(job);
-				return enumerator;
+				return _finder(job);
 			}
 			return null;
 		}
@@ -184,12 +183,12 @@ public class UDownload
 		_queue.Add(node);
 	}
 
-	public static void QueueList(string url, Action<int> __completer, Func<int, bool> validator, Action<string, int> loader, Func<string, bool?> evaluator)
+	public static void QueueList(string url, Action<int> completer, Func<int, bool> validator, Action<string, int> loader, Func<string, bool?> evaluator)
 	{
 		// The caller's completer is wrapped so that IterateList handles the list and each of its
 		// items. The node just added is the last one in the queue.
 		Queue(url,
-			(int job) => IterateList(job, __completer),
+			(int job) => IterateList(job, completer),
 			validator,
 			null
 		);
