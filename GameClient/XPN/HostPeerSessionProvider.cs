@@ -149,7 +149,7 @@ namespace XPN
 			if ( myLink_ == null ) return false;
 			
 			// 切断要求
-			if ( !params_.transportProvider.Disconnect( myLink_, 987147 ) )
+			if ( !params_.transportProvider.Disconnect( myLink_, DRADAVIO.Client.ErrorCode.XPNSE_PLAYER_LEAVE ) )
 				return false;
 			
 			return true;
@@ -408,7 +408,7 @@ namespace XPN
 				if( jsmsg.errorCode != 0 )
 				{
 					// 失敗したので切断する
-					params_.transportProvider.Disconnect( link, 987148 );
+					params_.transportProvider.Disconnect( link, DRADAVIO.Client.ErrorCode.XPNSE_SESSION_JOIN_REJECTED );
 					break;
 	            }
 
@@ -421,7 +421,7 @@ namespace XPN
 				break;
 			}
 			case Header.HPSP_CMDID_NOTI_CLOSE_SESSION:
-				params_.transportProvider.Disconnect( myLink_, 987159 );
+				params_.transportProvider.Disconnect( myLink_, DRADAVIO.Client.ErrorCode.XPNSE_GRACEFUL_SESSION_CLOSE );
 			break;
 			
 			case Header.HPSP_CMDID_ROUTE_ACK:

@@ -313,14 +313,14 @@ namespace XPN
 			{
 				singletonInstance_.log_.DebugLog_XpnTcp ("[Send TCPSocket() : SocketError("+ e.ErrorCode +")] state(" + state_ + "), " + e.Message);
 				singletonInstance_.log_.DebugLog_XpnTcp (e.StackTrace);
-				Close (1130250);
+				Close (ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SENDFAILED);
 				return false;
 			}
 			catch (Exception e)
 			{
 				singletonInstance_.log_.DebugLog_XpnTcp("[Send TCPSocket()] state(" + state_ + "), " + e.Message);
 				singletonInstance_.log_.DebugLog_XpnTcp(e.StackTrace);
-				Close (1130250);
+				Close (ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SENDFAILED);
 				return false;
 			}
 		}
@@ -375,7 +375,7 @@ namespace XPN
 			else if (errorCode == 1)/* RECEIVE_ERROR_CONNECTION_CLOSED */
 			{
 				if (state_ == SocketState.Connected)
-					Close(1130251);
+					Close(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_READSTREAMCLOSED);
 			}
 			else
 			{
@@ -383,7 +383,7 @@ namespace XPN
 				{
 					int iReason = 0;
 					if (errorCode == 6)
-						iReason = 1130252;
+						iReason = ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SOCKETDISPOSED;
 					else
 						iReason = -1;
 

@@ -307,14 +307,14 @@ namespace XPN
             {
                 singletonInstance_.log_.DebugLog_XpnTcp("[Send TCPSocket() : SocketError(" + se.ErrorCode + ")] state(" + state_ + "), " + se.Message);
                 singletonInstance_.log_.DebugLog_XpnTcp(se.StackTrace);
-                Close(1130250);
+                Close(DRADAVIO.Client.ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SENDFAILED);
                 return false;
             }
             catch (Exception e)
             {
                 singletonInstance_.log_.DebugLog_XpnTcp("[Send TCPSocket()] state(" + state_ + "), " + e.Message);
                 singletonInstance_.log_.DebugLog_XpnTcp(e.StackTrace);
-                Close(1130250);
+                Close(DRADAVIO.Client.ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SENDFAILED);
                 return false;
             }
         }
@@ -375,7 +375,7 @@ namespace XPN
             else if (errorCode == 1) // XPN_RESULT_SHUTDOWN
             {
                 if (state_ == SocketState.Connected) {
-                    Close(1130251);
+                    Close(DRADAVIO.Client.ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_READSTREAMCLOSED);
                 }
             }
             else
@@ -383,7 +383,7 @@ namespace XPN
                 if (state_ == SocketState.Connected) {
                     int disconnectReason = 0; // XPN_RESULT_SUCCESS;
                     if (errorCode == 6) { // XPN_RESULT_OBJECT_DISPOSED_EXCEPTION
-                        disconnectReason = 1130252;
+                        disconnectReason = DRADAVIO.Client.ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SOCKETDISPOSED;
                     } else {
                         disconnectReason = -1;
                     }

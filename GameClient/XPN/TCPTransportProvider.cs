@@ -162,7 +162,7 @@ namespace XPN
                 header.flag = 0;
 
                 if (!GetTransportHeader(tcpSocket.GetReadStream(), header)) {
-                    Disconnect(tcpLink, 991238);
+                    Disconnect(tcpLink, DRADAVIO.Client.ErrorCode.XPNTE_TOO_LARGE_PACKET);
                     return;
                 }
 
@@ -171,7 +171,7 @@ namespace XPN
                 }
 
                 if (!tcpLink.recvSeq(header.sequence)) {
-                    Disconnect(tcpLink, 991236);
+                    Disconnect(tcpLink, DRADAVIO.Client.ErrorCode.XPNTE_SEQUENCE_ERROR);
                     return;
                 }
 
@@ -184,11 +184,11 @@ namespace XPN
                 else if ((header.flag & XPNTF_INTERNAL) != 0) {
                     //client
                     if (!DispatchInternalPacket(tcpLink, tcpSocket.GetReadStream(), isConnector)) {
-                        Disconnect(tcpLink, 991240);
+                        Disconnect(tcpLink, DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED);
                         return;
                     }
                 } else {
-                    Disconnect(tcpLink, 991239);
+                    Disconnect(tcpLink, DRADAVIO.Client.ErrorCode.XPNTE_NOT_COMPLETED_HANDSHAKING);
                     return;
                 }
             }
@@ -202,7 +202,7 @@ namespace XPN
                 if (991243 != disconnetReason) // XPN_RESULT_CONNECTION_DROPPED_BY_SERVER_BY_HASH_MISSMATCH
                 {
                     if (0 == disconnetReason) {
-                        disconnetReason = 991240;
+                        disconnetReason = DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED;
                     }
 
                     if (connector) {
@@ -395,7 +395,7 @@ namespace XPN
         private void OnConnected(ITCPSocket tcpSocket, object context, int error)
         {
             if (error != 0) { // FAILED
-                params_.callback.OnConnected(null, 991240, context);
+                params_.callback.OnConnected(null, DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED, context);
             } else {
                 TCPLink tcpLink = new TCPLink(tcpSocket);
                 tcpLink.SetConnectContext(context);
@@ -403,11 +403,11 @@ namespace XPN
                 if (!DoOnConnected(tcpLink)) {
                     params_.callback.OnConnected(
                         null,
-                        991240,
+                        DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED,
                         context);
 
                     tcpSocket.SetOnClose(null, null);
-                    tcpSocket.Close(1130249);
+                    tcpSocket.Close(DRADAVIO.Client.ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_XPNHANDSHAKINGFAILED);
                 }
             }
         }

@@ -100,7 +100,7 @@ namespace DRADAVIO.Client
 				for(int orphanRoomsCounter = 0; orphanRoomsCounter < numberOfOrphanRooms; ++orphanRoomsCounter)
 				{
 					Room orphanRoom = (Room)pairs.Value.At(orphanRoomsCounter);
-					orphanRoom.Release(1130247);
+					orphanRoom.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SHUTDOWN);
 				}
 			}
 			myOrphanRooms_.Clear();
@@ -111,7 +111,7 @@ namespace DRADAVIO.Client
 				for(int orphanRoomsCounter = 0; orphanRoomsCounter < numberOfOrphanRooms; ++orphanRoomsCounter)
 				{
 					Room orphanRoom = (Room)pairs.Value.At(orphanRoomsCounter);
-					orphanRoom.Release(1130247);
+					orphanRoom.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SHUTDOWN);
 				}
 			}
 			myTempOrphanRooms_.Clear();
@@ -125,10 +125,10 @@ namespace DRADAVIO.Client
 				for(int roomCounter = 0; roomCounter < numberOfRooms; ++roomCounter)
 				{
 					Room room = (Room)roomList.At(roomCounter);
-					room.Release(1130247);
+					room.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SHUTDOWN);
 				}
 				
-				lobby.Release(1130247);
+				lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_SHUTDOWN);
 			}
 			
 			callback_ = null;
@@ -175,12 +175,12 @@ namespace DRADAVIO.Client
 				singletonInstance_.log_.DebugLog("[LobbyManager.Req_LobbyInfoList] overlapped request is ignored.");
 				// Only one directory request may run at a time. A second call is rejected and the
 				// first is left untouched.
-				return 1126660;
+				return ErrorCode.DRADAVIO_CE_LLS_OVERLAPPED_REQUEST;
 			}
 
 			if (ip == null) {
 				singletonInstance_.log_.DebugLog("[LobbyManager.Req_LobbyInfoList] invalid param");
-				return 1126401;
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
 			}		
 
 			try {
@@ -202,17 +202,17 @@ namespace DRADAVIO.Client
 			catch(ArgumentOutOfRangeException) {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] cdsClientSocket_.Connect(" + ip + ", " + port + ") failed. port number is not valid.");
 				ResetCdsData();
-				return 1126657;
+				return ErrorCode.DRADAVIO_CE_LLS_CONNECT_FAIL;
 			}
 			catch (ArgumentException) {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] invalid param : ip length is zero.");
 				ResetCdsData();
-				return 1126401;
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
 			}
 			catch {
 				singletonInstance_.log_.DebugLog("[Req_LobbyInfoList LobbyManager()] cdsClientSocket_.Connect(" + ip + ", " + port + ") failed.");
 				ResetCdsData();
-				return 1126657;
+				return ErrorCode.DRADAVIO_CE_LLS_CONNECT_FAIL;
 			}
 		
 			EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST res = new EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST();
@@ -265,7 +265,7 @@ namespace DRADAVIO.Client
 			if(iLobbyInfo == null || ticket == null)
 			{
 				singletonInstance_.log_.DebugLog("[Req_JoinLobbyTicket LobbyManager()] invalid param");
-				return 1126401;
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
 			}
 
 			EVTIMPL_LOBBYMANAGER_ANS_JOIN_LOBBY	res = new EVTIMPL_LOBBYMANAGER_ANS_JOIN_LOBBY();
@@ -300,7 +300,7 @@ namespace DRADAVIO.Client
 			{
 				eventHandler_.DeleteRequestItem(reqId);
 				preLobbyList_.RemoveLobby(lobby);
-				lobby.Release(1130242);
+				lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
 			}
 
 			return errorCode;
@@ -323,7 +323,7 @@ namespace DRADAVIO.Client
 			if(lobbyInfo == null)
 			{
 				singletonInstance_.log_.DebugLog("[LobbyManager.Req_RestoreLobbyTicket()] invalid param");
-				return 1126401;
+				return ErrorCode.DRADAVIO_CE_INVALID_PARAM;
 			}	
 						
 			LobbyInfo info = (LobbyInfo)lobbyInfo;
@@ -354,7 +354,7 @@ namespace DRADAVIO.Client
 			{
 				eventHandler_.DeleteRequestItem(reqId);
 				preLobbyList_.RemoveLobby(lobby);
-				lobby.Release(1130242);
+				lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
 			}
 
 			return errorCode;
@@ -427,7 +427,7 @@ namespace DRADAVIO.Client
 			{
 				singletonInstance_.log_.DebugLog("[Lobby OnLobbyJoinedTimeout] cannot find the lobby in prelobbylist");
 			}
-			lobby.Release(1126402);
+			lobby.Release(ErrorCode.DRADAVIO_CE_REQUEST_TIMEOUT);
 		}
 
 		private void OnLobbyJoined(Lobby lobby, Lobby.JOINTYPE joinType, int errorCode, object context)
@@ -459,12 +459,12 @@ namespace DRADAVIO.Client
 			// server accepted it.
 			if(!preLobbyList_.RemoveLobby(lobby))
 			{
-				errorCode = 1126915;
+				errorCode = ErrorCode.DRADAVIO_CE_LOBBY_ASSERT;
 			}
 			
 			if(errorCode != 0)
 			{
-				lobby.Release(1130242);
+				lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
 				newLobby = null;
 			}else{
 				lobbyList_.InsertLobby(lobby);
@@ -520,12 +520,12 @@ namespace DRADAVIO.Client
 			
 			if(!preLobbyList_.RemoveLobby(lobby))
 			{
-				errorCode = 1126915;
+				errorCode = ErrorCode.DRADAVIO_CE_LOBBY_ASSERT;
 			}
 			
 			if(errorCode != 0)
 			{
-				lobby.Release(1130242);
+				lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_INVALID);
 				newLobby = null;
 			}
 			else
@@ -582,7 +582,7 @@ namespace DRADAVIO.Client
 			AddOrphanRooms(lobby);
 			
 			lobbyList_.RemoveLobby(lobby);
-			lobby.Release(1130244);
+			lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_LEAVE);
 		}
 		
 		private void OnLobbyKicked(Lobby lobby, object context)
@@ -594,7 +594,7 @@ namespace DRADAVIO.Client
 			AddOrphanRooms(lobby);
 			
 			lobbyList_.RemoveLobby(lobby);
-			lobby.Release(1130245);
+			lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_KICKED);
 		}
 		
 		private void OnLobbyDisconnected(Lobby lobby, object context)
@@ -617,7 +617,7 @@ namespace DRADAVIO.Client
 			}
 			
 			lobbyList_.RemoveLobby(lobby);
-			lobby.Release(1130246);
+			lobby.Release(ErrorCode.DRADAVIO_CE_RPC_CALL_INTERRUPTED_DISCONNECTED);
 		}
 
 		internal void CancelRequestToCds()
@@ -688,7 +688,7 @@ namespace DRADAVIO.Client
 					return;
 				}
 
-				tmp.errorCode = 1126657;
+				tmp.errorCode = ErrorCode.DRADAVIO_CE_LLS_CONNECT_FAIL;
 				eventHandler_.QueueEvent(tmp);
 
 			} else {
@@ -751,7 +751,7 @@ namespace DRADAVIO.Client
 					return;
 				}
 
-				tmp.errorCode = 1126658;
+				tmp.errorCode = ErrorCode.DRADAVIO_CE_LLS_SEND_FAIL;
 				eventHandler_.QueueEvent(tmp);
 			}
 			}
