@@ -264,14 +264,14 @@ namespace XPN
             int type = stream.PeekInt();
 
             switch (type) {
-                case 25546842: // TYPE_ANS_CONNECT
+                case TCP_TP.AnsConnect.nMsgID: // TYPE_ANS_CONNECT
                     if (!isConnector) {
                         return false;
                     }
                     HandleAnsConnect(tcpLink, stream);
                     break;
 
-                case 170189178: // TYPE_ANS_SEQURE_CONNECT
+                case TCP_TP.AnsSecureConnect.nMsgID: // TYPE_ANS_SEQURE_CONNECT
                     if (!isConnector) {
                         return false;
                     }

@@ -571,7 +571,7 @@ namespace XRPC
                     if (isRequest)
                     {
                         // Subtracts the 11-byte header from the received size.
-                        ret = inst_.xrpcStub_.Call(peer, recvEvt.senderId, rpcFuncId, headPackStream, recvEvt.bytesReceived - 11, ret, need2Answer, seq, flag);
+                        ret = inst_.xrpcStub_.Call(peer, recvEvt.senderId, rpcFuncId, headPackStream, recvEvt.bytesReceived - Utils.XRPC_HEADER_SIZE, ret, need2Answer, seq, flag);
 
                         if (0 != ret && need2Answer)
                         {   // 리모트에 대한 호출이 실패할 경우!!
