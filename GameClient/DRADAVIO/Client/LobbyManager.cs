@@ -38,7 +38,7 @@ namespace DRADAVIO.Client
 		/// Holds one context only; a new request overwrites it, which the in-progress flag keeps
 		/// from happening mid-request.
 		/// </summary>
-		private Req_GetLobbyInfoListContext	contextArray_;
+		private Req_GetLobbyInfoListContext	reqContext_;
 		private EventHandler			eventHandler_;
 
 		private LobbyList lobbyList_ = new LobbyList();			
@@ -238,9 +238,9 @@ namespace DRADAVIO.Client
 			}
 			req.order = "LobbyID";
 
-			contextArray_ = new Req_GetLobbyInfoListContext();
-			contextArray_.reqId = reqId;
-			contextArray_.req = req;
+			reqContext_ = new Req_GetLobbyInfoListContext();
+			reqContext_.reqId = reqId;
+			reqContext_.req = req;
 
 			// Set last, so any early return above leaves no request marked as running.
 			isCdsReqInProgress_ = true;
@@ -681,7 +681,7 @@ namespace DRADAVIO.Client
 				ResetCdsData();
 			
 				EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST tmp;
-				tmp = (EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST)(eventHandler_.DeleteRequestItem(contextArray_.reqId));
+				tmp = (EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST)(eventHandler_.DeleteRequestItem(reqContext_.reqId));
 				if (tmp == null)
 				{
 					singletonInstance_.log_.DebugLog(String.Format("[CdsOnConnected LobbyManager()] Cannot find connect request."));
@@ -696,7 +696,7 @@ namespace DRADAVIO.Client
 				sys.IO.MemoryStream writeStream = new sys.IO.MemoryStream();
 				sysIO.BinaryWriter streamWriter = new sys.IO.BinaryWriter(writeStream);
 
-				Req_GetLobbyInfoListContext context = contextArray_;
+				Req_GetLobbyInfoListContext context = reqContext_;
 				CDS_ReqChannelList req = context.req;
 
 
@@ -744,7 +744,7 @@ namespace DRADAVIO.Client
 				ResetCdsData();
 
 				EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST tmp;
-				tmp = (EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST)(eventHandler_.DeleteRequestItem(contextArray_.reqId));
+				tmp = (EVT_LOBBYMANAGER_ANS_GET_LOBBYINFOLIST)(eventHandler_.DeleteRequestItem(reqContext_.reqId));
 				if (tmp == null)
 				{
 					singletonInstance_.log_.DebugLog(String.Format("[CdsOnConnected LobbyManager()] Cannot find connect request."));
@@ -773,7 +773,7 @@ namespace DRADAVIO.Client
 			{
 				try {
 					if(cdsClientSocket_.Available > 0) {
-						CdsOnRecved(cdsClientSocket_.Available, contextArray_.reqId);
+						CdsOnRecved(cdsClientSocket_.Available, reqContext_.reqId);
 					}
 				}catch(System.Net.Sockets.SocketException e){
 					singletonInstance_.log_.DebugLog("[LobbyManager.Tick] SocketException (" + e.ErrorCode + ")");
