@@ -56,7 +56,7 @@ namespace Common
         {
         }
 
-        public void DebugLog_XpnTcp_Pakcket(byte[] byteArray, uint offset, uint length)
+        public void DebugLog_XpnTcp_Packet(byte[] byteArray, uint offset, uint length)
         {
         }
     }

@@ -12,11 +12,11 @@ namespace XPN
 		/// コネクト完了時
 		/// </summary>
 		/// <param name="s">実ソケット</param>
-		/// <param name="erorCode"></param>
+		/// <param name="errorCode"></param>
 		/// <param name="socketErrorCode"></param>
 		/// <param name="msg"></param>
 		/// <param name="stackTrace"></param>
-		public delegate void OnConnectCallback( Socket s, int erorCode, int socketErrorCode, String msg, String stackTrace );
+		public delegate void OnConnectCallback( Socket s, int errorCode, int socketErrorCode, String msg, String stackTrace );
 		/// <summary>
 		/// コネクト結果
 		/// </summary>

@@ -102,7 +102,7 @@ namespace XPN
         /// Outgoing data is an XPNMemory. The transport reserves room for a header of up to
         /// GetMaxHeaderSizeOfUserMsg bytes in front of the user message.
         /// </summary>
-        bool Send(uint id, XPNMemory pakcet, Object context, uint flags);
+        bool Send(uint id, XPNMemory packet, Object context, uint flags);
         uint GetMaxHeaderSizeOfUserMsg();
         SessionProviderParams GetParams();
     }

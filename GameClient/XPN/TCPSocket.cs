@@ -305,7 +305,7 @@ namespace XPN
 					"[TCPSocket.Send(" + nSent + "[" + length + "])] state(" + state_ + "), "
 					+ strLocalEndPoint_ + "<->" + strRemoteEndPoint_);
 
-				singletonInstance_.log_.DebugLog_XpnTcp_Pakcket(byteArray, offset, (UInt32)nSent);
+				singletonInstance_.log_.DebugLog_XpnTcp_Packet(byteArray, offset, (UInt32)nSent);
 				
 				return nSent == length;
 			}

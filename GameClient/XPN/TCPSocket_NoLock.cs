@@ -300,7 +300,7 @@ namespace XPN
             {
                 bytesSent = client_.Send(byteArray, (Int32)offset, (Int32)length, SocketFlags.None);
                 singletonInstance_.log_.DebugLog_XpnTcp("[TCPSocket.Send(" + bytesSent + "[" + length + "])] state(" + state_ + "), " + strLocalEndPoint_ + "<->" + strRemoteEndPoint_);
-                singletonInstance_.log_.DebugLog_XpnTcp_Pakcket(byteArray, offset, (uint)bytesSent);
+                singletonInstance_.log_.DebugLog_XpnTcp_Packet(byteArray, offset, (uint)bytesSent);
                 return (bytesSent == (Int32)length);
             }
             catch (SocketException se)

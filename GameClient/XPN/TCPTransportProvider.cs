@@ -198,17 +198,17 @@ namespace XPN
         {
             if (! tcpLink.IsHandShaked()) {
                 // deceide connecting fail reason
-                int disconnetReason = tcpLink.GetDisconnectReason();
-                if (991243 != disconnetReason) // XPN_RESULT_CONNECTION_DROPPED_BY_SERVER_BY_HASH_MISSMATCH
+                int disconnectReason = tcpLink.GetDisconnectReason();
+                if (991243 != disconnectReason) // XPN_RESULT_CONNECTION_DROPPED_BY_SERVER_BY_HASH_MISSMATCH
                 {
-                    if (0 == disconnetReason) {
-                        disconnetReason = DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED;
+                    if (0 == disconnectReason) {
+                        disconnectReason = DRADAVIO.Client.ErrorCode.XPNTE_HANDSHAKING_FAILED;
                     }
 
                     if (connector) {
                         params_.callback.OnConnected(
                             tcpLink,
-                            disconnetReason,
+                            disconnectReason,
                             tcpLink.GetConnectContext());
                     }
                 }

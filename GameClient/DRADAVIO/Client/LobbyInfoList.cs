@@ -22,14 +22,14 @@ namespace DRADAVIO.Client
         }
         // ---
 
-        public LobbyInfoList(List<StrList> chnDateList)
+        public LobbyInfoList(List<StrList> chnDataList)
         {
             // Each row needs at least 13 fields, because index 12 is read. A shorter row throws,
             // and the whole list is lost, including rows already accepted.
-            int count = chnDateList.Count;
+            int count = chnDataList.Count;
             for (int i = 0; i < count; ++i) {
                 // ---
-                List<string> strList = chnDateList[i].strList;
+                List<string> strList = chnDataList[i].strList;
                 // サーバが公開しているロビーだけを有効化する
                 if (Convert.ToInt32(strList[12]) <= 2) {
                     // A field that is not numeric makes Convert throw FormatException, and a value

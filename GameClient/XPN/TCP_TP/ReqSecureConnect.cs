@@ -74,16 +74,16 @@ namespace XPN.TCP_TP
 					throw new XDRException("ReqSecureConnect.Load() - Invalid message identifier");
 			}
 			n.Clear();
-			Int32 loopCount138559 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
-			for (Int32 i=0; i<loopCount138559; ++i)
+			Int32 nLen = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+			for (Int32 i=0; i<nLen; ++i)
 			{
 				Byte each = Translator.Serializer.LoadByte(stream);
 				n.Add(each);
 			}
 			
 			e.Clear();
-			Int32 loopCount138560 = IPAddress.NetworkToHostOrder(stream.ReadInt32());
-			for (Int32 i=0; i<loopCount138560; ++i)
+			Int32 eLen = IPAddress.NetworkToHostOrder(stream.ReadInt32());
+			for (Int32 i=0; i<eLen; ++i)
 			{
 				Byte each = Translator.Serializer.LoadByte(stream);
 				e.Add(each);
