@@ -107,7 +107,7 @@ namespace XPN {
 				// Create streams
 				MemoryStream		encryptedStream = new MemoryStream();
 				CryptoStream		csEncrypt = new CryptoStream(encryptedStream, aes_.CreateEncryptor(aes_.Key, aes_.IV), CryptoStreamMode.Write);
-				csEncrypt.Write( pData, (int)0, pLen );
+				csEncrypt.Write( pData, 0, pLen );
 				csEncrypt.FlushFinalBlock();					//暗号化したい文全体を書き込みました。
 				csEncrypt.Close();
 				encryptedStream.Close();

@@ -19,7 +19,7 @@ namespace XPN
 		/// <returns></returns>
 		public static uint GetHeaderSize()
 		{
-			return (uint)sizeof(byte);
+			return sizeof(byte);
 		}
 		/// <summary>
 		/// XPNメモリへの保存

@@ -178,7 +178,7 @@ namespace XPN
 			evt.senderId = playerId;
 
 			// １バイト目はコマンドを識別するフラグとして使う
-			uint flags = (uint)msg[offset];
+			uint flags = msg[offset];
 
 			MemoryStream stream = new MemoryStream( msg, offset+1, len-1 );
 			BinaryReader reader = new BinaryReader( stream );

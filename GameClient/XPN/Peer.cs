@@ -63,7 +63,7 @@ namespace XPN
 			// ヘッダサイズの要求
 			uheader = sessionprovider_.GetParams().transportProvider.GetMaxHeaderSizeOfUserMsg();
 			sheader = sessionprovider_.GetMaxHeaderSizeOfUserMsg();
-			version = (uint)sizeof (Byte); // バージョン
+			version = sizeof (Byte); // バージョン
 			
 			// ヘッダ付きサイズ分の追加
 			XPNMemory bufInfo = new XPNMemory( (uint)msg.Length + uheader + sheader + version);

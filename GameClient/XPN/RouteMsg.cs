@@ -41,7 +41,7 @@ namespace XPN
 		/// <returns>ヘッダサイズ</returns>
 		public static uint GetHeaderSize()
 		{ 
-			return (uint)sizeof(uint) + (uint)sizeof(uint) + (uint)sizeof(uint) + (uint)sizeof(uint) + (uint)sizeof(Byte);
+			return sizeof(uint) + sizeof(uint) + sizeof(uint) + sizeof(uint) + sizeof(Byte);
 		}
 		
 		/// <summary>

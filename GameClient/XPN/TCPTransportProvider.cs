@@ -101,7 +101,7 @@ namespace XPN
             XPNAddress xpnaddr = new XPNAddress(addr);
 
             String ip = xpnaddr.GetValue("ip");
-            String portStr = (String)xpnaddr.GetValue("port");
+            String portStr = xpnaddr.GetValue("port");
             int port = Convert.ToInt32(portStr);
 
             if (!tcpSocket.Connect(ip, port)) {

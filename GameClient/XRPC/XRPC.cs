@@ -224,8 +224,7 @@ namespace XRPC
         /// </summary>
         public IMessage Call(BinaryReader stream, uint bytes)
         {
-            IMessage retMessage = funcptr_(stream);
-            return retMessage;
+            return funcptr_(stream);
         }
     }
 
@@ -683,7 +682,7 @@ namespace XRPC
                         return (uint)Error.ERROR_RPC_INVALIDFUNCTION;
                     }
                     // The 4 checksum bytes are taken off the remaining argument length.
-                    CallContext context = new CallContext(peer, senderId, info.rpcFunction_, stream, bytesReceived - (uint)sizeof(Int32), bNeed2Answer, funcId, seq, callflag, info.context_);
+                    CallContext context = new CallContext(peer, senderId, info.rpcFunction_, stream, bytesReceived - sizeof(Int32), bNeed2Answer, funcId, seq, callflag, info.context_);
                     RPCCallEvent((uint)Error.ICE_ERROR_CODE_NOERROR, 0, context);
                 }           
             }

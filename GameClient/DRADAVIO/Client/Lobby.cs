@@ -723,8 +723,7 @@ namespace DRADAVIO.Client
 			DRADAVIOUtils.ArrayToList(payload, payloadSize, arg.contentData);
 			EVTIMPL_LOBBY_ANS_JOIN_ROOM res = new EVTIMPL_LOBBY_ANS_JOIN_ROOM();
 			res.context = context;
-			int error = PreRoom(ticket.xpnAddr_, "XR_JoinRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => RoomJoined(room, errorCode, result, res), out res.preroom_);
-			return error;
+			return PreRoom(ticket.xpnAddr_, "XR_JoinRoom", arg, new AnsArg_XR_JoinRoom_1(), res, joinRoomTimeout, (room, errorCode, result) => RoomJoined(room, errorCode, result, res), out res.preroom_);
 		}
 
 		public int Req_RestoreRoom_Timeout(IRestoreRoomTicket restoreRoomTicket, int joinRoomTimeout, byte[] payload, int payloadSize, object context)

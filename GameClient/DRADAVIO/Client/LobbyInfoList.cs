@@ -13,7 +13,7 @@ namespace DRADAVIO.Client
             if (index >= this.lobbyInfoList_.Count) {
                 return null;
             }
-            return (ILobbyInfo)(this.lobbyInfoList_[index]);
+            return this.lobbyInfoList_[index];
         }
 
         public int GetCount()
