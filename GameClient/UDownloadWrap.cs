@@ -59,7 +59,7 @@ public class UDownloadWrap
     if (downloads == null)
       foreach (var node in UDownload._queue) if (node._list != null) { downloads = node._list; break; }
     if (downloads == null) return 1.0f; // no downloads
-    return (float)downloads.downloads / (float)downloads.count;
+    return (float)downloads.downloads / downloads.count;
   }}
   public UDownloadList GetCurDownloadList(){
     if (UDownload._queue.Count <= 0) return null;
