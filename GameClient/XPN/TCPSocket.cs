@@ -19,7 +19,7 @@ namespace XPN
 			public	TCPSocket				tcpSocket_;
 			public	Socket					s_;
 			public	ReceiveResultQueue		receiveResultQueue_;
-			public	byte[]					buffer = new byte[1024];	// Alloc when create
+			public	byte[]					buffer = new byte[BufferSize];	// Alloc when create
 			public	const int				BufferSize = 1024;
 		};
 		
@@ -242,7 +242,7 @@ namespace XPN
 			}
 			catch
 			{
-				readBuffer_ = new byte[1024];
+				readBuffer_ = new byte[AsyncReceiveContext.BufferSize];
 			}
 		}
 		

@@ -63,7 +63,7 @@ namespace XPN
             try {
                 readBuffer_ = new byte[client_.ReceiveBufferSize];
             } catch (Exception) {
-                readBuffer_ = new byte[1024];
+                readBuffer_ = new byte[AsyncReceiveContext_NoLock.BufferSize];
             }
         }
 
